@@ -2,6 +2,50 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
+/// <summary>
+/// A Facebook friend; the fields are strings in data, as the game server sends them.
+/// </summary>
+public class DataFriend {
+	private const string USER_ID = "userId";
+	private const string NICKNAME = "nickname";
+	private const string PROFILE_IMAGE_URL = "profileImageUrl";
+	private const string MESSAGE_BLOCKED = "messageBlocked";
+
+	public readonly Dictionary<string, object> data;
+
+	public DataFriend(Dictionary<string, object> data) {
+		this.data = data;
+	}
+
+	public DataFriend(string userId, string nickname, string profileImageUrl, bool hasMessageBlocked) : this(new Dictionary<string, object>()) {
+		data[USER_ID] = userId;
+		data[NICKNAME] = nickname;
+		data[PROFILE_IMAGE_URL] = profileImageUrl;
+		data[MESSAGE_BLOCKED] = hasMessageBlocked.ToString();
+	}
+
+	/// <summary>
+	/// The friend's Facebook id.
+	/// </summary>
+	public string userId {
+		get {
+			return data[USER_ID] as string;
+		}
+	}
+
+	public string nickname {
+		get {
+			return data[NICKNAME] as string;
+		}
+	}
+
+	protected bool message_blocked {
+		get {
+			return Boolean.Parse(data[MESSAGE_BLOCKED] as string);
+		}
+	}
+}
+
 public class DataInviteFriend : DataFriend {
 	private const string HAS_INVITE = "hasInvite";
 

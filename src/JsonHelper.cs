@@ -133,7 +133,7 @@ internal class JsonHelper : SingletonWithoutMono<JsonHelper>
     /// Returns an empty string when the cipher throws CryptographicException, so callers that
     /// convert the result get a format error instead of the cipher error.
     /// </summary>
-    public string EncryptValue(object value, bool encode)
+    public string EncryptValue(object value, bool encode = true)
     {
         string ret = string.Empty;
         
@@ -374,9 +374,7 @@ internal class JsonHelper : SingletonWithoutMono<JsonHelper>
 
             if (type == myType)
             {
-                // The index still goes up after a removal, so when two matching items sit next to
-                // each other the second one is skipped.
-                jsonDataArray.Remove(jsonDataArray[i]);
+                jsonDataArray.Remove(jsonDataArray[i--]);
             }
         }
 

@@ -58,7 +58,7 @@ public class DataMessage : JsonObjectWrapper {
 			return new UserItemList(datas.GetList(GIFTS));
 		}
 		set {
-			datas.Set(GIFTS, value.list);
+			datas.SetList(GIFTS, value.list);
 		}
 	}
 

@@ -98,3 +98,63 @@ public class QuestHandlerForDieBySpecificObstacle : BaseQuestHandler {
 		return CountIfContainedId((int)args[0], questData, currentAmount);
 	}
 }
+
+// 【〇で〇回プレイする】を管理するハンドラ
+public class QuestHandlerForPlayGameWithSpecificCharacter : BaseQuestHandler {
+
+	public override OzEventType requireEventType { get { return OzEventType.RESULT_UPDATE;}}
+
+	public override int HandleEvent(object[] args, DataQuest questData, int currentAmount) {
+		// args[0] is the id of the character that played the game.
+		return CountIfContainedId((int)args[0], questData, currentAmount);
+	}
+}
+
+// 【〇を〇個取る】を管理するハンドラ
+public class QuestHandlerForTakeItems : BaseQuestHandler {
+
+	public override OzEventType requireEventType { get { return OzEventType.ITEM_TAKEN;}}
+
+	public override int HandleEvent(object[] args, DataQuest questData, int currentAmount) {
+		// args[0] is the id of the item taken.
+		return CountIfContainedId((int)args[0], questData, currentAmount);
+	}
+}
+
+// 【〇リーグに到達する】を管理するハンドラ
+public class QuestHandlerForGetSpecificLeagueOrHigher : BaseQuestHandler {
+
+	public override OzEventType requireEventType { get { return OzEventType.RESULT_UPDATE;}}
+
+	// The CSV gives the league (GOLD = 0); progress counts leagues above NONE, so a higher league is more.
+	public override int AdjustQuota(int rawQuota) {
+		return ToRank((DataRankingFriend.LEAGUE_TYPE)rawQuota);
+	}
+
+	public override int HandleEvent(object[] args, DataQuest questData, int currentAmount) {
+		// args[1] is the score of the game.
+		var score = (uint)args[1];
+		for (var league = DataRankingFriend.LEAGUE_TYPE.GOLD; league < DataRankingFriend.LEAGUE_TYPE.NONE; league++) {
+			if (score >= DataRankingFriend.GetLeagueBorder(league)) {
+				return CalculateCurrentValue(ToRank(league), currentAmount, questData);
+			}
+		}
+		return currentAmount;
+	}
+
+	private static int ToRank(DataRankingFriend.LEAGUE_TYPE league) {
+		return DataRankingFriend.LEAGUE_TYPE.NONE - league;
+	}
+}
+
+// 【1プレイで〇コイン獲得する】を管理するハンドラ
+public class QuestHandlerForEarnCoinsDuringSingleGame : BaseQuestHandler {
+
+	public override OzEventType requireEventType { get { return OzEventType.RESULT_UPDATE;}}
+
+	public override int HandleEvent(object[] args, DataQuest questData, int currentAmount) {
+		// args[2] is the coins earned in the game.
+		var coins = ConvertUintParamToInt(args[2]);
+		return CalculateCurrentValue(coins, currentAmount, questData);
+	}
+}

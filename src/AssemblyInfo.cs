@@ -1,0 +1,2 @@
+// Lets the test project reach the internal classes (JsonHelper, SoundPool, InAppPurchaseManager).
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Game.Tests")]

@@ -1,0 +1,6 @@
+/// <summary>
+/// In-run pause pop-up. InGameUIManager only holds it.
+/// </summary>
+public class PopupPause : UIPopupBase
+{
+}

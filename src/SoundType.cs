@@ -1,0 +1,8 @@
+/// <summary>
+/// Sound groups; values index SoundManager's per-group arrays.
+/// </summary>
+public enum SoundType
+{
+	BGM = 0,
+	EFFECT = 1,
+}

@@ -1,0 +1,28 @@
+// Stand-in for the in-game log viewer (Reporter): no viewer is drawn; while enabled it keeps every
+// log the engine reports (Application.logMessageReceived), in order, as Reporter.Log entries that
+// ReporterExtension saves.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class Reporter : MonoBehaviour
+{
+	public enum _LogType { Assert = LogType.Assert, Error = LogType.Error, Exception = LogType.Exception, Log = LogType.Log, Warning = LogType.Warning }
+
+	public class Log
+	{
+		public _LogType logType;
+		public string condition;
+		public string stacktrace;
+	}
+
+	public List<Log> logs = new List<Log>();
+
+	void OnEnable() { Application.logMessageReceived += CaptureLog; }
+
+	void OnDisable() { Application.logMessageReceived -= CaptureLog; }
+
+	void CaptureLog(string condition, string stacktrace, LogType type)
+	{
+		logs.Add(new Log { logType = (_LogType)type, condition = condition, stacktrace = stacktrace });
+	}
+}

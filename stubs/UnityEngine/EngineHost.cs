@@ -1,0 +1,454 @@
+// Stand-in for the Unity engine (UnityEngine): the frame loop a host advances (EngineHost), Time, Input,
+// Application, Debug, PlayerPrefs and the platform enums.
+//
+// Host API (for hosts and tests):
+//   EngineHost.Step(dt = 1/30)  one frame: time advances; Start of behaviours not yet started; FixedUpdate;
+//                               Update; due Invoke calls; coroutines; LateUpdate; OnFrame event; due Destroys.
+//   EngineHost.Run(n, dt)       n frames.
+//   EngineHost.Reset()          destroys every object (OnDisable/OnDestroy run), drops coroutines, invokes,
+//                               keys and the Resources cache, time/frame to 0, timeScale 1, platform Android,
+//                               and forgets PlayerPrefs and the temp persistentDataPath (so each test starts
+//                               empty; with GAME_DATA_PATH set the files there stay). Events stay subscribed.
+//   EngineHost.LevelLoaded      Application.LoadLevel(name) sets loadedLevelName, marks every object not kept by
+//                               DontDestroyOnLoad for destruction at the end of the frame and raises this at once.
+//   EngineHost.OnFrame          raised once per Step, after LateUpdate.
+//   EngineHost.PressKey(key)    Input.GetKeyDown(key)/GetKey(key) are true during the next Step only.
+//   EngineHost.ResourcesRoot    folder of Resources.Load (default: <app dir>/Resources).
+//   EngineHost.QuitRequested    set by Application.Quit.
+//   AndroidJavaRegistry.Register(className, factory)  stand-in Java classes (see AndroidJava.cs).
+// World rules, as in Unity:
+//   - new GameObject(name) is active in the scene; AddComponent runs Awake and OnEnable at once when the object is
+//     active (so build inactive, set fields, then SetActive(true) to have Awake see them). Start runs at the
+//     next Step, before Update. Messages are found by reflection (any visibility); IEnumerator ones start a coroutine.
+//   - Exceptions thrown by engine-called script code (messages, coroutines, Invoke, SendMessage) are logged with
+//     Debug.LogException (written to Console.Error) and the loop goes on.
+//   - Destroy happens at the end of the Step (DestroyImmediate at once); a destroyed object == null.
+//   - Instantiate copies the tree; component fields are copied as Unity serializes them: public or
+//     [SerializeField], not readonly/[NonSerialized]; references into the copied tree are remapped.
+//   - Coroutines: yield null / 0 waits one frame, WaitForSeconds counts Time.time, yielding an IEnumerator
+//     or a Coroutine waits for it, WWW / AsyncOperation wait for isDone. Deactivating the object stops them.
+//   - Resources.Load(path): path + .prefab/.asset/.txt/.csv/.json/.bytes/.png/.jpg/.wav/.mp3/.ogg under
+//     ResourcesRoot. Prefab JSON: {"name":"X","active":true,"components":["TypeName", {"type":"TypeName",
+//     "field":value,...}],"children":[{...}]}; .asset JSON: {"type":"TypeName","field":value,...}. Fields
+//     of an Object type take a Resources path. Loaded prefabs are templates: not in the scene, no messages.
+//   - AssetBundle: a zip of asset files (same extension rules); an entry "mainAsset.<ext>" is mainAsset.
+//     Load(name) matches the entry path without extension, or the file name alone.
+//   - Animator: field clipEvents = ["Trigger>Message", ...] sends Message to the object clipLength seconds
+//     after SetTrigger/Play of Trigger (stands in for the clip's animation event).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+	public static class EngineHost
+	{
+		internal sealed class Scheduled
+		{
+			public Object owner;
+			public double due;
+			public Action action;
+		}
+
+		private static readonly List<GameObject> objects = new List<GameObject>();
+		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+		internal static readonly List<Scheduled> scheduled = new List<Scheduled>();
+		private static readonly List<KeyValuePair<Object, double>> destroys = new List<KeyValuePair<Object, double>>();
+
+		public static string ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
+		public static bool QuitRequested;
+
+		public static event Action<string> LevelLoaded;
+		public static event Action OnFrame;
+
+		public static void PressKey(KeyCode key) { Input.pending.Add(key); }
+
+		public static void Run(int frames, float deltaTime = 1f / 30f)
+		{
+			for (int i = 0; i < frames; i++)
+			{
+				Step(deltaTime);
+			}
+		}
+
+		public static void Step(float deltaTime = 1f / 30f)
+		{
+			Time.deltaTime = deltaTime * Time.timeScale;
+			Time.now += Time.deltaTime;
+			Time.frameCount++;
+			Input.down = new HashSet<KeyCode>(Input.pending);
+			Input.pending.Clear();
+
+			foreach (MonoBehaviour b in LiveBehaviours())
+			{
+				if (!b.started && b.live)
+				{
+					b.started = true;
+					b.Message("Start");
+				}
+			}
+			SendToStarted("FixedUpdate");
+			SendToStarted("Update");
+			RunScheduled();
+			foreach (Coroutine c in coroutines.ToArray())
+			{
+				if (!c.done && (c.owner.destroyed || !c.owner.gameObject.activeInHierarchy))
+				{
+					c.done = true;
+				}
+				if (!c.done && c.Ready())
+				{
+					c.Advance();
+				}
+			}
+			coroutines.RemoveAll(c => c.done);
+			SendToStarted("LateUpdate");
+			if (OnFrame != null)
+			{
+				OnFrame();
+			}
+			foreach (KeyValuePair<Object, double> d in destroys.ToArray())
+			{
+				if (d.Value <= Time.now)
+				{
+					destroys.Remove(d);
+					DestroyNow(d.Key);
+				}
+			}
+			Input.down.Clear();
+		}
+
+		public static void Reset()
+		{
+			foreach (GameObject go in SceneObjects())
+			{
+				if (go.transform.parent == null)
+				{
+					DestroyNow(go);
+				}
+			}
+			objects.Clear();
+			coroutines.Clear();
+			scheduled.Clear();
+			destroys.Clear();
+			Input.pending.Clear();
+			Input.down.Clear();
+			Time.now = 0;
+			Time.frameCount = 0;
+			Time.deltaTime = 0f;
+			Time.timeScale = 1f;
+			Resources.cache.Clear();
+			Application.platform = RuntimePlatform.Android;
+			Application.loadedLevelName = "";
+			Application.ForgetDataPath();
+			PlayerPrefs.values = null;
+			QuitRequested = false;
+		}
+
+		internal static void Register(GameObject go) { objects.Add(go); }
+
+		internal static List<GameObject> SceneObjects() { return objects.FindAll(go => !go.destroyed); }
+
+		private static List<MonoBehaviour> LiveBehaviours()
+		{
+			List<MonoBehaviour> list = new List<MonoBehaviour>();
+			foreach (GameObject go in SceneObjects())
+			{
+				if (go.activeInHierarchy)
+				{
+					foreach (Component c in go.components)
+					{
+						if (c is MonoBehaviour && ((MonoBehaviour)c).live)
+						{
+							list.Add((MonoBehaviour)c);
+						}
+					}
+				}
+			}
+			return list;
+		}
+
+		private static void SendToStarted(string message)
+		{
+			foreach (MonoBehaviour b in LiveBehaviours())
+			{
+				if (b.started && b.live)
+				{
+					b.Message(message);
+				}
+			}
+		}
+
+		internal static void Schedule(Object owner, float delay, Action action)
+		{
+			scheduled.Add(new Scheduled { owner = owner, due = Time.now + delay, action = action });
+		}
+
+		private static void RunScheduled()
+		{
+			foreach (Scheduled s in scheduled.ToArray())
+			{
+				if (s.due > Time.now || !scheduled.Contains(s))
+				{
+					continue;
+				}
+				scheduled.Remove(s);
+				if (s.owner != null)
+				{
+					s.action();
+				}
+			}
+		}
+
+		internal static void LoadLevel(string name)
+		{
+			Application.loadedLevelName = name;
+			foreach (GameObject go in SceneObjects())
+			{
+				if (go.transform.parent == null && !go.keepOnLoad)
+				{
+					DestroyLater(go, 0f);
+				}
+			}
+			if (LevelLoaded != null)
+			{
+				LevelLoaded(name);
+			}
+		}
+
+		internal static void DestroyLater(Object obj, float delay)
+		{
+			destroys.Add(new KeyValuePair<Object, double>(obj, Time.now + delay));
+		}
+
+		internal static void DestroyNow(Object obj)
+		{
+			if (obj.destroyed)
+			{
+				return;
+			}
+			GameObject go = obj as GameObject;
+			if (go != null)
+			{
+				if (go.activeInHierarchy)
+				{
+					SetTreeActive(go, false);
+				}
+				DestroyTree(go);
+				if (go.transform.parent != null)
+				{
+					go.transform.parent.children.Remove(go.transform);
+				}
+				objects.RemoveAll(o => o.destroyed);
+			}
+			else if (obj is Transform)
+			{
+				Debug.LogError("Destroying the transform component is not allowed.");
+			}
+			else if (obj is Component)
+			{
+				Component c = (Component)obj;
+				c.OnDestroyed();
+				c.destroyed = true;
+				c.gameObject.components.Remove(c);
+			}
+			else
+			{
+				obj.destroyed = true;
+			}
+		}
+
+		private static void DestroyTree(GameObject go)
+		{
+			foreach (Component c in go.components.ToArray())
+			{
+				c.OnDestroyed();
+				c.destroyed = true;
+			}
+			go.destroyed = true;
+			foreach (Transform child in go.transform.children.ToArray())
+			{
+				DestroyTree(child.gameObject);
+			}
+		}
+
+		// After SetActive or a parent change: Awake/OnEnable or OnDisable down the tree when activity changed.
+		internal static void HierarchyActivityChanged(GameObject go, bool wasActive)
+		{
+			if (go.activeInHierarchy != wasActive)
+			{
+				SetTreeActive(go, !wasActive);
+			}
+		}
+
+		private static void SetTreeActive(GameObject go, bool active)
+		{
+			foreach (Component c in go.components.ToArray())
+			{
+				if (active)
+				{
+					c.Activate();
+				}
+				else
+				{
+					c.Deactivate();
+				}
+			}
+			foreach (Transform child in go.transform.children.ToArray())
+			{
+				if (child.gameObject.activeSelf)
+				{
+					SetTreeActive(child.gameObject, active);
+				}
+			}
+		}
+	}
+
+	public static class Time
+	{
+		internal static double now;
+
+		public static float deltaTime { get; internal set; }
+		public static float time { get { return (float)now; } }
+		public static float timeScale { get; set; } = 1f;
+		public static int frameCount { get; internal set; }
+	}
+
+	public enum KeyCode
+	{
+		None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32,
+		UpArrow = 273, DownArrow, RightArrow, LeftArrow, Menu = 319,
+	}
+
+	public static class Input
+	{
+		internal static readonly HashSet<KeyCode> pending = new HashSet<KeyCode>();
+		internal static HashSet<KeyCode> down = new HashSet<KeyCode>();
+
+		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
+	}
+
+	public enum RuntimePlatform { WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+
+	public enum SystemLanguage { English = 10, Korean = 23 }
+
+	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+
+	public static class Application
+	{
+		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+		private static string dataFolder;
+		private static bool ownDataPath;
+
+		public static event LogCallback logMessageReceived;
+
+		public static bool isPlaying { get { return true; } }
+		// The game's target device; a host or test may set another.
+		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
+		public static SystemLanguage systemLanguage { get; set; } =
+			System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "ko" ? SystemLanguage.Korean : SystemLanguage.English;
+		public static string loadedLevelName { get; internal set; } = "";
+
+		// GAME_DATA_PATH if set, else a temp folder of this run (dropped by EngineHost.Reset).
+		public static string persistentDataPath
+		{
+			get
+			{
+				if (dataFolder == null)
+				{
+					string env = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+					ownDataPath = string.IsNullOrEmpty(env);
+					dataFolder = ownDataPath ? Directory.CreateTempSubdirectory("game_data_").FullName : env;
+					Directory.CreateDirectory(dataFolder);
+				}
+				return dataFolder;
+			}
+		}
+
+		internal static void ForgetDataPath()
+		{
+			if (ownDataPath && Directory.Exists(dataFolder))
+			{
+				Directory.Delete(dataFolder, true);
+			}
+			dataFolder = null;
+		}
+
+		public static void LoadLevel(string name) { EngineHost.LoadLevel(name); }
+
+		public static void Quit() { EngineHost.QuitRequested = true; }
+
+		internal static void Log(string condition, string stackTrace, LogType type)
+		{
+			if (logMessageReceived != null)
+			{
+				logMessageReceived(condition, stackTrace, type);
+			}
+		}
+	}
+
+	public static class Debug
+	{
+		public static void Log(object message) { Write(message, LogType.Log); }
+		public static void LogError(object message) { Write(message, LogType.Error); }
+		public static void LogException(Exception exception) { Write(exception, LogType.Exception); }
+
+		private static void Write(object message, LogType type)
+		{
+			string text = message == null ? "Null" : message.ToString();
+			if (type == LogType.Log)
+			{
+				Console.WriteLine(text);
+			}
+			else
+			{
+				Console.Error.WriteLine(type + ": " + text);
+			}
+			Exception e = message as Exception;
+			Application.Log(e != null ? e.GetType().Name + ": " + e.Message : text, e != null ? e.StackTrace : Environment.StackTrace, type);
+		}
+	}
+
+	// Kept in memory; Save writes them as JSON to persistentDataPath/PlayerPrefs.json ("i:" and "s:" typed values).
+	public static class PlayerPrefs
+	{
+		internal static Dictionary<string, string> values;
+
+		private static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
+
+		private static Dictionary<string, string> Values
+		{
+			get
+			{
+				if (values == null)
+				{
+					values = File.Exists(FilePath)
+						? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath))
+						: new Dictionary<string, string>();
+				}
+				return values;
+			}
+		}
+
+		private static string Get(string key, string kind)
+		{
+			string v;
+			return Values.TryGetValue(key, out v) && v.StartsWith(kind) ? v.Substring(2) : null;
+		}
+
+		public static int GetInt(string key) { return GetInt(key, 0); }
+		public static int GetInt(string key, int defaultValue) { string v = Get(key, "i:"); return v == null ? defaultValue : int.Parse(v); }
+		public static string GetString(string key) { return GetString(key, ""); }
+		public static string GetString(string key, string defaultValue) { string v = Get(key, "s:"); return v == null ? defaultValue : v; }
+
+		public static void SetInt(string key, int value) { Values[key] = "i:" + value; }
+		public static void SetString(string key, string value) { Values[key] = "s:" + value; }
+
+		public static bool HasKey(string key) { return Values.ContainsKey(key); }
+		public static void DeleteKey(string key) { Values.Remove(key); }
+
+		public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
+	}
+}
