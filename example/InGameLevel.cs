@@ -14,10 +14,6 @@ public class VehicleReadout : MonoBehaviour
 	void LateUpdate()
 	{
 		PositionIndicatorOnBlock at = vehicle.indicator;
-		if (null == at)
-		{
-			return;
-		}
 		label.text = string.Format("block {0} {1} {2:0.0}, height {3:0.00}; camera at ({4:0.0}, {5:0.0}, {6:0.0})",
 			at.currentBlockId, at.currentLane, at.distanceFromLaneStart, vehicle.transform.position.y,
 			followingCamera.position.x, followingCamera.position.y, followingCamera.position.z);

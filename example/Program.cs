@@ -12,8 +12,9 @@ public static class Program
 
 	// Played when standard input gives nothing.
 	static readonly string[] demo = {
-		"swipe left", "click PurchaseButton", "click PurchaseOK", "key Escape", "swipe right",
-		"key Escape", "key Escape", "click StartButton", "wait 60",
+		"swipe left", "click PurchaseButton", "click PurchaseOK", "click NotificationPopup",
+		"click AttendanceClose", "key Escape", "key Escape", "click QuitCancel", "swipe right",
+		"click StartButton", "wait 60",
 	};
 
 	static bool quit;
@@ -147,7 +148,7 @@ public static class Program
 	}
 
 	/// <summary>
-	/// The active labels and textures on screen and the pop-ups open.
+	/// The active labels, textures and buttons on screen and the pop-ups open.
 	/// </summary>
 	static void Print()
 	{
@@ -165,6 +166,20 @@ public static class Program
 			{
 				Console.WriteLine("  " + texture.name + ": [" + texture.mainTexture.name + "]");
 			}
+		}
+
+		List<string> buttons = new List<string>();
+		foreach (ClickAction button in UnityEngine.Object.FindObjectsOfType<ClickAction>())
+		{
+			buttons.Add(button.name);
+		}
+		foreach (LoginButton button in UnityEngine.Object.FindObjectsOfType<LoginButton>())
+		{
+			buttons.Add(button.name);
+		}
+		if (0 < buttons.Count)
+		{
+			Console.WriteLine("  buttons: " + string.Join(", ", buttons));
 		}
 
 		List<string> popups = new List<string>();

@@ -1,6 +1,6 @@
 /// <summary>
-/// Shows the event prize once after a finished collection; the lobby's popup opens when it starts
-/// if a prize was reserved.
+/// The event prize pop-up of the lobby: after a finished collection reserved a prize, it shows
+/// when the lobby starts; otherwise it hides itself.
 /// </summary>
 public class EventPrizePopup : UIPopupBase
 {
@@ -15,6 +15,7 @@ public class EventPrizePopup : UIPopupBase
 	{
 		if (!reserved)
 		{
+			gameObject.SetActive(false);
 			return;
 		}
 		reserved = false;

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class GamePlayManager : GenericSingleton<GamePlayManager>
 {
-	public const string LOBBY_LEVEL = "Lobby";
+	const string LOBBY_LEVEL = "Lobby";
 
 	public float gameoverCountdown = 5f;
 

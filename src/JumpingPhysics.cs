@@ -3,7 +3,7 @@
 /// </summary>
 public static class JumpingPhysics
 {
-	public const float GRAVITY = 60f;
+	const float GRAVITY = 60f;
 
 	/// <summary>
 	/// The upward speed that lands back at the start height after the given time.

@@ -45,8 +45,15 @@ public class ThemeUnlockQuest : UnlockQuest<DataTheme>
 		return subquests.Get(0) is WaitContentUpdateForQuest;
 	}
 
+	/// <summary>
+	/// A target with no theme data (after waiting for a content update) owns nothing.
+	/// </summary>
 	protected override void DoUnlock(int targetId)
 	{
+		if (GetTargetData(targetId) == null)
+		{
+			return;
+		}
 		SingletonWithoutMono<UserDataManager>.Instance.GetThemeStatus().Own(targetId);
 	}
 

@@ -15,9 +15,6 @@ public class Vehicle : MonoBehaviour
 	public bool canStepObstacle = true;
 	public bool generateRoadObjectEvent = true;
 
-	public int startBlockId;
-	public LanePosition startLane = LanePosition.CENTER;
-
 	VehicleProperties prop;
 	VehicleComponent[] components;
 	float transferSpeed;
@@ -38,20 +35,18 @@ public class Vehicle : MonoBehaviour
 		prop.characterCollisionHeight = characterCollisionHeight;
 		prop.canStepObstacle = canStepObstacle;
 		prop.generateRoadObjectEvent = generateRoadObjectEvent;
-		prop.currentIndicator = new PositionIndicatorOnBlock(startBlockId, startLane, 0f);
+		// The run starts at the beginning of the first block's centre lane.
+		prop.currentIndicator = new PositionIndicatorOnBlock(0, LanePosition.CENTER, 0f);
 
 		components = GetComponents<VehicleComponent>();
 		foreach (VehicleComponent component in components)
 		{
 			component.Init(prop);
+			component.Reset();
 		}
 		if (generateRoadObjectEvent)
 		{
 			GenericSingleton<PlayerManager>.Instance.player = this;
-		}
-		foreach (VehicleComponent component in components)
-		{
-			component.Reset();
 		}
 		Place();
 	}

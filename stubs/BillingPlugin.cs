@@ -25,6 +25,7 @@ public static class BillingPlugin
 	static string lastProductId;
 	static int lastOrder;
 
+#pragma warning disable CA2255 // registered as the assembly loads, as the plug-in is there when the app starts
 	[System.Runtime.CompilerServices.ModuleInitializer]
 	internal static void Register()
 	{

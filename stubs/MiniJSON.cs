@@ -82,7 +82,7 @@ namespace MiniJSON
 				w.WriteEndArray();
 				return;
 			}
-			switch (Type.GetTypeCode(value.GetType()))
+			switch (value is Enum ? TypeCode.Object : Type.GetTypeCode(value.GetType()))
 			{
 				case TypeCode.SByte: case TypeCode.Byte: case TypeCode.Int16: case TypeCode.UInt16:
 				case TypeCode.Int32: case TypeCode.UInt32: case TypeCode.Int64:

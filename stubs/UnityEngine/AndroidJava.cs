@@ -45,10 +45,6 @@ namespace UnityEngine
 
 		public T CallStatic<T>(string methodName, params object[] args) { return Convert<T>(Invoke(methodName, args)); }
 
-		public T Get<T>(string fieldName) { return Convert<T>(Member(fieldName)); }
-
-		public T GetStatic<T>(string fieldName) { return Convert<T>(Member(fieldName)); }
-
 		public void Dispose() {}
 
 		private object Invoke(string methodName, object[] args)
@@ -68,22 +64,6 @@ namespace UnityEngine
 				}
 			}
 			throw new AndroidJavaException("java.lang.NoSuchMethodError: " + methodName);
-		}
-
-		private object Member(string name)
-		{
-			const BindingFlags flags = BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.IgnoreCase;
-			FieldInfo f = target.GetType().GetField(name, flags);
-			if (f != null)
-			{
-				return f.GetValue(f.IsStatic ? null : target);
-			}
-			PropertyInfo p = target.GetType().GetProperty(name, flags);
-			if (p != null)
-			{
-				return p.GetValue(target);
-			}
-			throw new AndroidJavaException("java.lang.NoSuchFieldError: " + name);
 		}
 
 		// Plain objects come back wrapped when the caller asks for AndroidJavaObject(s).

@@ -148,8 +148,6 @@ namespace UnityEngine
 			properties = new Dictionary<int, object>(source.properties);
 		}
 
-		internal override Object CloneAsset() { return new Material(this); }
-
 		public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
 		public void SetFloat(int nameID, float value) { properties[nameID] = value; }
 		public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }

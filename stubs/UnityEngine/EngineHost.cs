@@ -1,40 +1,22 @@
 // Stand-in for the Unity engine (UnityEngine): the frame loop a host advances (EngineHost), Time, Input,
 // Application, Debug, PlayerPrefs and the platform enums.
 //
-// Host API (for hosts and tests):
-//   EngineHost.Step(dt = 1/30)  one frame: time advances; Start of behaviours not yet started; FixedUpdate;
-//                               Update; due Invoke calls; coroutines; LateUpdate; OnFrame event; due Destroys.
-//   EngineHost.Run(n, dt)       n frames.
-//   EngineHost.Reset()          destroys every object (OnDisable/OnDestroy run), drops coroutines, invokes,
-//                               keys and the Resources cache, time/frame to 0, timeScale 1, platform Android,
-//                               and forgets PlayerPrefs and the temp persistentDataPath (so each test starts
-//                               empty; with GAME_DATA_PATH set the files there stay). Events stay subscribed.
-//   EngineHost.LevelLoaded      Application.LoadLevel(name) sets loadedLevelName, marks every object not kept by
-//                               DontDestroyOnLoad for destruction at the end of the frame and raises this at once.
-//   EngineHost.OnFrame          raised once per Step, after LateUpdate.
-//   EngineHost.PressKey(key)    Input.GetKeyDown(key)/GetKey(key) are true during the next Step only.
-//   EngineHost.ResourcesRoot    folder of Resources.Load (default: <app dir>/Resources).
-//   EngineHost.QuitRequested    set by Application.Quit.
-//   AndroidJavaRegistry.Register(className, factory)  stand-in Java classes (see AndroidJava.cs).
-// World rules, as in Unity:
-//   - new GameObject(name) is active in the scene; AddComponent runs Awake and OnEnable at once when the object is
-//     active (so build inactive, set fields, then SetActive(true) to have Awake see them). Start runs at the
-//     next Step, before Update. Messages are found by reflection (any visibility); IEnumerator ones start a coroutine.
-//   - Exceptions thrown by engine-called script code (messages, coroutines, Invoke, SendMessage) are logged with
-//     Debug.LogException (written to Console.Error) and the loop goes on.
-//   - Destroy happens at the end of the Step (DestroyImmediate at once); a destroyed object == null.
-//   - Instantiate copies the tree; component fields are copied as Unity serializes them: public or
-//     [SerializeField], not readonly/[NonSerialized]; references into the copied tree are remapped.
-//   - Coroutines: yield null / 0 waits one frame, WaitForSeconds counts Time.time, yielding an IEnumerator
-//     or a Coroutine waits for it, WWW / AsyncOperation wait for isDone. Deactivating the object stops them.
-//   - Resources.Load(path): path + .prefab/.asset/.txt/.csv/.json/.bytes/.png/.jpg/.wav/.mp3/.ogg under
-//     ResourcesRoot. Prefab JSON: {"name":"X","active":true,"components":["TypeName", {"type":"TypeName",
-//     "field":value,...}],"children":[{...}]}; .asset JSON: {"type":"TypeName","field":value,...}. Fields
-//     of an Object type take a Resources path. Loaded prefabs are templates: not in the scene, no messages.
-//   - AssetBundle: a zip of asset files (same extension rules); an entry "mainAsset.<ext>" is mainAsset.
-//     Load(name) matches the entry path without extension, or the file name alone.
-//   - Animator: field clipEvents = ["Trigger>Message", ...] sends Message to the object clipLength seconds
-//     after SetTrigger/Play of Trigger (stands in for the clip's animation event).
+// Host API (hosts and tests):
+//   Step(dt = 1/30): time advances; Start (once); FixedUpdate; Update; due Invokes; coroutines; LateUpdate;
+//     OnFrame; due Destroys.  Run(n, dt): n Steps.  PressKey(key): Input.GetKeyDown(key) during the next Step.
+//   Reset(): destroys every object (OnDisable/OnDestroy run); drops coroutines, invokes, keys, loaded
+//     Resources, PlayerPrefs and the temp persistentDataPath; time 0. Event subscribers stay.
+//   LevelLoaded: Application.LoadLevel(name) marks the objects not kept by DontDestroyOnLoad for destruction
+//     at the end of the frame and raises this at once.  QuitRequested: set by Application.Quit.
+//   ResourcesRoot: folder of Resources.Load.  AndroidJavaRegistry.Register(className, factory).
+// As in Unity: AddComponent on an active object runs Awake/OnEnable at once (build inactive, set fields, then
+// SetActive(true)); exceptions in engine-called code are logged (Debug.LogException) and the loop goes on;
+// Destroy acts at the end of the Step; a destroyed object == null; Instantiate copies public/[SerializeField]
+// fields, remapping references into the copied tree; deactivating an object stops its coroutines.
+// Prefab JSON: {"name":"X","components":["Type", {"type":"Type","field":value}],"children":[{...}]};
+// .asset JSON: {"type":"Type","field":value}; an Object field takes a Resources path. Loaded prefabs are
+// templates (not in the scene). AssetBundle: zip of such files; entry "mainAsset.<ext>" is mainAsset.
+// Animator: clipEvents ["Trigger>Message"] sends Message clipLength seconds after SetTrigger(Trigger).
 using System;
 using System.Collections.Generic;
 using System.IO;

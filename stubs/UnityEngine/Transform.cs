@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal readonly List<Transform> children = new List<Transform>();
 		private Transform parentTransform;
@@ -76,8 +76,6 @@ namespace UnityEngine
 
 		public Transform GetChild(int index) { return children[index]; }
 
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-
 		// Looks among the direct children (active or not); "a/b" walks down a path.
 		public Transform Find(string name)
 		{
@@ -102,8 +100,6 @@ namespace UnityEngine
 			return current;
 		}
 
-		public Transform FindChild(string name) { return Find(name); }
-
 		public Vector3 TransformPoint(Vector3 point)
 		{
 			Vector3 p = localRotation * Vector3.Scale(localScale, point) + localPosition;
@@ -116,9 +112,7 @@ namespace UnityEngine
 			return Divide(Quaternion.Inverse(localRotation) * (p - localPosition), localScale);
 		}
 
-		public void LookAt(Transform target) { LookAt(target.position); }
-
-		public void LookAt(Vector3 worldPosition) { rotation = Quaternion.LookRotation(worldPosition - position); }
+		public void LookAt(Transform target) { rotation = Quaternion.LookRotation(target.position - position); }
 
 		private static Vector3 Divide(Vector3 a, Vector3 b)
 		{
@@ -196,7 +190,7 @@ namespace UnityEngine
 				bool engineType = t.Namespace == "UnityEngine";
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || f.IsNotSerialized || (!engineType && !f.IsPublic && !f.IsDefined(typeof(SerializeField), true)))
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || (!engineType && !f.IsPublic && !f.IsDefined(typeof(SerializeField), true)))
 					{
 						continue;
 					}
@@ -257,7 +251,7 @@ namespace UnityEngine
 				result = copy;
 				return true;
 			}
-			if (type.Assembly == typeof(Object).Assembly && (type.Attributes & TypeAttributes.Serializable) != 0)
+			if (type.Assembly == typeof(Object).Assembly && type.IsDefined(typeof(SerializableAttribute), false))
 			{
 				result = Activator.CreateInstance(type, true);
 				CopyFields(value, result, map);

@@ -181,29 +181,33 @@ public class DataTablesTests
 	}
 
 	[Fact]
-	public void ThemeGivesItsPatternRoadObjectPathsAndTheDoorIsAnItem()
+	public void ThemesFromTheThemeTableGiveTheirPatternRoadObjectPathsAndTheDoorIsAnItem()
 	{
 		EngineHost.Reset();
-		string json = "{\"file\":\"Forest\",\"name\":\"THEME_FOREST\",\"thumb\":\"forest_thumb\",\"effect\":\"\",\"unlockQuest\":7000003,"
-			+ "\"environment\":\"NIGHT\",\"roadObjects\":[1200000,1100000,2000000],"
-			+ "\"sequences\":[{\"count\":5,\"random\":false,\"arrangement\":[\"a\",\"b\"]},"
-			+ "{\"count\":1,\"random\":false,\"arrangement\":[[{\"count\":2,\"random\":true,\"arrangement\":[\"c\"]}]]}]}";
-		var theme = new DataTheme("4000001," + json);
-
-		Assert.Equal(4000001, theme.id);
-		Assert.Equal("Forest", theme.fileName);
-		Assert.Equal(7000003, theme.unlockQuestId);
-		Assert.Equal(Theme.ThemeEnvironment.NIGHT, theme.environment);
-		Assert.Equal(new[] { "a", "b", "a", "b", "a", "c", "c" }, theme.GeneratePattern());
+		DataTheme forest = ThemeUnlockQuest.GetThemeList().Find(theme => theme.id == 4000002);
+		Assert.Equal("Forest", forest.fileName);
+		Assert.Equal(7000002, forest.unlockQuestId);
+		Assert.Equal(Theme.ThemeEnvironment.NIGHT, forest.environment);
+		Assert.Equal(3, forest.GeneratePattern().Length);
 
 		var paths = new List<string>();
-		IEnumerator<string> objects = theme.GetRoadObjectEnumerator();
+		IEnumerator<string> objects = forest.GetRoadObjectEnumerator();
 		while (objects.MoveNext())
 		{
 			paths.Add(objects.Current);
 		}
-		// The character id is neither obstacle nor item and is skipped.
 		Assert.Equal(new[] { "Obstacle/Road/Cone", "Item/Coin/Coin" }, paths);
+
+		// Nested arrangements expand in place; a character id is neither obstacle nor item and is skipped.
+		string json = "{\"file\":\"F\",\"name\":\"N\",\"thumb\":\"T\",\"effect\":\"\",\"unlockQuest\":0,\"environment\":\"DAY\","
+			+ "\"roadObjects\":[2000000,1100007],\"sequences\":[{\"count\":5,\"random\":false,\"arrangement\":[\"a\",\"b\"]},"
+			+ "{\"count\":1,\"random\":false,\"arrangement\":[[{\"count\":2,\"random\":true,\"arrangement\":[\"c\"]}]]}]}";
+		var nested = new DataTheme("4000009," + json);
+		Assert.Equal(new[] { "a", "b", "a", "b", "a", "c", "c" }, nested.GeneratePattern());
+		objects = nested.GetRoadObjectEnumerator();
+		Assert.True(objects.MoveNext());
+		Assert.Equal("Item/Buff/Shield", objects.Current);
+		Assert.False(objects.MoveNext());
 		Assert.Null(RoadObjectHelper.GetResourcePath(RoadObjectHelper.RoadObject.OBSTACLE, 1200099));
 
 		var door = new ThemeDoor(2);

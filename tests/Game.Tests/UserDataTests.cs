@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -11,10 +10,8 @@ public class UserDataTests
 	// A new app start on a fresh device.
 	static UserDataManager NewSession()
 	{
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", null); // Reset then makes a fresh temp folder
 		EngineHost.Reset();
-		string dir = Path.Combine(Path.GetTempPath(), "userdata-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dir);
 		server.clockOffset = 0;
 		UserDataManager manager = SingletonWithoutMono<UserDataManager>.Instance;
 		manager.LoadLocalUserData();
@@ -56,6 +53,9 @@ public class UserDataTests
 		Assert.False(duck.DoesAllowItemDrop());
 		duck.Dispose();
 		Assert.Equal(1, manager.GetDuckCount());
+		var prize = new GameObject("EventPrize").AddComponent<EventPrizePopup>();
+		EngineHost.Step();
+		Assert.True(prize.gameObject.activeSelf); // the prize shows in the lobby
 		Assert.False(new DuckCollection().DoesAllowItemDrop()); // a user with a duck draws none
 	}
 
