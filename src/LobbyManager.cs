@@ -16,6 +16,15 @@ public class LobbyManager : GenericSingleton<LobbyManager>
 
   private readonly Queue<DataPromotion> promotions = new Queue<DataPromotion>();
 
+  void Awake()
+  {
+    // The character whose unlock quests are done is unlocked before the stage shows it; the
+    // quest stays registered so the next run's events count for it.
+    CharacterUnlockQuest unlockQuest = SingletonWithoutMono<UserDataManager>.Instance.GetCharacterUnlockQuest();
+    unlockQuest.CheckCompletionAndAdvance();
+    unlockQuest.Register(null);
+  }
+
   void Start()
   {
     CsvDataManager.CsvUtil.ParseCsvData(PROMOTION_TABLE, AddPromotion);

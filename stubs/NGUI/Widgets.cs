@@ -30,7 +30,6 @@ public class UITexture : UIWidget
 
 public class UIButton : MonoBehaviour
 {
-	public bool isEnabled = true;
 }
 
 public static class NGUITools
