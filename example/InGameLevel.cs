@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using static LobbyLevel;
 
 /// <summary>
 /// The host's readout of the run, as a player sees it on the screen: where the vehicle is on the
@@ -148,30 +149,5 @@ public static class InGameLevel
 		col.owner = Child(root, name);
 		col.owner.transform.position = road.GetPosition(blockId, lane, distance);
 		road.AddCollider(blockId, lane, col);
-	}
-
-	static GameObject Child(GameObject parent, string name, bool active = true)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		go.SetActive(active);
-		return go;
-	}
-
-	static UILabel Label(GameObject parent, string name, string key)
-	{
-		UILabel label = Child(parent, name).AddComponent<UILabel>();
-		if (null != key)
-		{
-			label.gameObject.AddComponent<UILocalize>().key = key;
-		}
-		return label;
-	}
-
-	static GameObject Button(GameObject parent, string name, Action onClick)
-	{
-		GameObject go = Child(parent, name);
-		go.AddComponent<ClickAction>().action = onClick;
-		return go;
 	}
 }

@@ -101,7 +101,7 @@ public static class LobbyLevel
 		return root;
 	}
 
-	static GameObject Child(GameObject parent, string name, bool active = true)
+	internal static GameObject Child(GameObject parent, string name, bool active = true)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent.transform;
@@ -109,7 +109,7 @@ public static class LobbyLevel
 		return go;
 	}
 
-	static UILabel Label(GameObject parent, string name, string key)
+	internal static UILabel Label(GameObject parent, string name, string key)
 	{
 		UILabel label = Child(parent, name).AddComponent<UILabel>();
 		if (null != key)
@@ -119,7 +119,7 @@ public static class LobbyLevel
 		return label;
 	}
 
-	static GameObject Button(GameObject parent, string name, Action onClick)
+	internal static GameObject Button(GameObject parent, string name, Action onClick)
 	{
 		GameObject go = Child(parent, name);
 		go.AddComponent<ClickAction>().action = onClick;
