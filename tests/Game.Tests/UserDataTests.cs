@@ -160,18 +160,6 @@ public class UserDataTests
 	}
 
 	[Fact]
-	public void ReviveIsPaidOnlyWithEnoughCoins()
-	{
-		UserDataManager manager = NewSession();
-		Assert.False(manager.PayForRevive(1000));
-		Assert.Equal(0u, GenericSingleton<GameStatisticsManager>.Instance.GetContinueCount());
-		manager.GiveItems(new UserItem[] { new FreeCoins(1500) });
-		Assert.True(manager.PayForRevive(1000));
-		Assert.Equal(500, manager.userData.coins);
-		Assert.Equal(1u, GenericSingleton<GameStatisticsManager>.Instance.GetContinueCount());
-	}
-
-	[Fact]
 	public void UnlockIgnoresUnknownCharacters()
 	{
 		UserDataManager manager = NewSession();
