@@ -42,6 +42,7 @@ public static class InGameLevel
 		GameObject managers = Child(root, "GameManager");
 		managers.AddComponent<GamePlayManager>().gameoverCountdown = 5f;
 		managers.AddComponent<PlayerManager>();
+		managers.AddComponent<GameStatisticsManager>();
 		CollisionManager road = managers.AddComponent<CollisionManager>();
 		for (int block = 0; block < BLOCKS; ++block)
 		{

@@ -5,7 +5,7 @@ public static class AppStoreType
 	/// </summary>
 	public enum Type
 	{
-		GOOGLE_PLAY = 1,
+		GOOGLE_PLAY = 2,
 	}
 
 	/// <summary>

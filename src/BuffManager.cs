@@ -8,10 +8,8 @@ public class BuffManager
 	/// </summary>
 	public enum BuffType
 	{
-		NONE = 0,
 		COMBO_BUFF = 1,
 		MAGNET = 2,
-		SHIELD = 3,
 	}
 
 	public class Buff

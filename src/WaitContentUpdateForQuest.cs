@@ -42,8 +42,8 @@ public class WaitContentUpdateForQuest : BaseQuest
 		case CSVType.CHARACTER:
 			foreach (DataCharacter item in SingletonWithoutMono<CsvDataManager.Character>.Instance.GetCharacterList())
 			{
-				// Only a character locked behind unlock quests can be the next unlock target.
-				if (item.questIds.Length > 0 && item.lockedStatus == DataCharacter.Status.LOCKED)
+				// As CharacterUnlockQuest: the Facebook character is never an unlock target.
+				if (item.id != CsvDataManager.Character.FACEBOOK_CHARACTER && item.lockedStatus == DataCharacter.Status.LOCKED)
 				{
 					return true;
 				}

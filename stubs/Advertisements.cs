@@ -16,7 +16,7 @@ namespace UnityEngine.Advertisements
 
 	public static class Advertisement
 	{
-		public enum DebugLevel { NONE = 0, ERROR = 1 }
+		public enum DebugLevel { ERROR = 1 }
 
 		public static DebugLevel debugLevel { get; set; }
 		public static bool isSupported { get { return true; } }

@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class Reporter : MonoBehaviour
 {
-	public enum _LogType { Assert = LogType.Assert, Error = LogType.Error, Exception = LogType.Exception, Log = LogType.Log, Warning = LogType.Warning }
+	public enum _LogType { Error = LogType.Error, Exception = LogType.Exception, Log = LogType.Log }
 
 	public class Log
 	{

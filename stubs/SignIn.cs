@@ -1,17 +1,12 @@
 // Stands in for the sign-in SDKs: Facebook login (with the player's friends list) and the platform
-// game service (Google Play Games) with its achievements screen. The player signs in, or declines,
-// and signs out; nothing leaves this machine.
+// game service (Google Play Games) with its achievements screen. The player signs in and signs out;
+// nothing leaves this machine.
 using System;
 using System.Collections.Generic;
 
 public class SignInService : SnsServerInterface
 {
 	bool authenticated;
-
-	/// <summary>
-	/// Whether the player accepts the sign-in dialog.
-	/// </summary>
-	public bool playerAccepts = true;
 
 	/// <summary>
 	/// The player's account on the service.
@@ -26,7 +21,7 @@ public class SignInService : SnsServerInterface
 
 	public void Login(Action<bool> onFinished)
 	{
-		authenticated = playerAccepts;
+		authenticated = true;
 		onFinished(authenticated);
 	}
 

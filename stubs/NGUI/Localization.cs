@@ -6,40 +6,30 @@ using UnityEngine;
 
 public static class Localization
 {
-	/// <summary>Column picked by Get; a name missing from the header row falls back to the first language.</summary>
-	public static string language = "English";
-
-	static string[] mLanguages;
 	static Dictionary<string, string[]> mDictionary;
 
-	/// <summary>The text of the key in the current language, or the key itself when it has none.</summary>
+	/// <summary>The text of the key in the first language, or the key itself when it has none.</summary>
 	public static string Get(string key)
 	{
 		if (mDictionary == null) Load();
 
 		string[] values;
 		if (key == null || !mDictionary.TryGetValue(key, out values)) return key;
-
-		int index = System.Array.IndexOf(mLanguages, language);
-		if (index < 1) index = 1;
-		return index < values.Length ? values[index] : key;
+		return values[1];
 	}
 
 	static void Load()
 	{
-		mLanguages = new string[0];
 		mDictionary = new Dictionary<string, string[]>();
 
-		TextAsset asset = Resources.Load("Localization") as TextAsset;
+		TextAsset asset = Resources.Load<TextAsset>("Localization");
 		if (asset == null) return;
 
-		foreach (string line in asset.text.Split('\n'))
+		string[] lines = asset.text.Split('\n');
+		for (int i = 1; i < lines.Length; ++i)
 		{
-			string[] row = ReadRow(line.TrimEnd('\r'));
-			if (row.Length < 2) continue;
-
-			if (mLanguages.Length == 0) mLanguages = row;
-			else mDictionary[row[0]] = row;
+			string[] row = ReadRow(lines[i].TrimEnd('\r'));
+			if (row.Length >= 2) mDictionary[row[0]] = row;
 		}
 	}
 

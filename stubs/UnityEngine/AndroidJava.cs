@@ -33,11 +33,7 @@ namespace UnityEngine
 	{
 		private readonly object target;
 
-		public AndroidJavaObject(string className, params object[] args) { target = AndroidJavaRegistry.Create(className); }
-
 		internal AndroidJavaObject(object target) { this.target = target; }
-
-		public void Call(string methodName, params object[] args) { Invoke(methodName, args); }
 
 		public T Call<T>(string methodName, params object[] args) { return Convert<T>(Invoke(methodName, args)); }
 
@@ -51,7 +47,7 @@ namespace UnityEngine
 		{
 			foreach (MethodInfo m in target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static))
 			{
-				if (string.Equals(m.Name, methodName, StringComparison.OrdinalIgnoreCase) && m.GetParameters().Length == args.Length)
+				if (m.Name == methodName && m.GetParameters().Length == args.Length)
 				{
 					try
 					{
@@ -66,19 +62,15 @@ namespace UnityEngine
 			throw new AndroidJavaException("java.lang.NoSuchMethodError: " + methodName);
 		}
 
-		// Plain objects come back wrapped when the caller asks for AndroidJavaObject(s).
+		// Plain objects come back wrapped when the caller asks for AndroidJavaObjects.
 		private static T Convert<T>(object value)
 		{
-			if (typeof(T) == typeof(AndroidJavaObject))
-			{
-				return (T)(object)(value == null ? null : new AndroidJavaObject(value));
-			}
 			if (typeof(T) == typeof(AndroidJavaObject[]) && value is Array)
 			{
 				List<AndroidJavaObject> list = new List<AndroidJavaObject>();
 				foreach (object item in (Array)value)
 				{
-					list.Add(item as AndroidJavaObject ?? new AndroidJavaObject(item));
+					list.Add(new AndroidJavaObject(item));
 				}
 				return (T)(object)list.ToArray();
 			}
@@ -88,6 +80,6 @@ namespace UnityEngine
 
 	public class AndroidJavaClass : AndroidJavaObject
 	{
-		public AndroidJavaClass(string className) : base(className) {}
+		public AndroidJavaClass(string className) : base(AndroidJavaRegistry.Create(className)) {}
 	}
 }

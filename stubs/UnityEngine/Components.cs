@@ -56,7 +56,6 @@ namespace UnityEngine
 
 		public float time
 		{
-			get { return isPlaying ? (float)(Time.now - startedAt) : 0f; }
 			set { startedAt = Time.now - value; }
 		}
 
@@ -74,7 +73,7 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		private Material[] shared = new Material[0];
-		private bool ownMaterials;
+		[NonSerialized] private bool ownMaterials;
 
 		// The first read gives this renderer its own copies of the shared materials, as in Unity.
 		public Material[] materials
@@ -88,7 +87,6 @@ namespace UnityEngine
 				}
 				return (Material[])shared.Clone();
 			}
-			set { shared = (Material[])value.Clone(); ownMaterials = true; }
 		}
 
 		public Material sharedMaterial
@@ -148,10 +146,8 @@ namespace UnityEngine
 			properties = new Dictionary<int, object>(source.properties);
 		}
 
-		public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
 		public void SetFloat(int nameID, float value) { properties[nameID] = value; }
-		public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }
-		public float GetFloat(int nameID) { object v; return properties.TryGetValue(nameID, out v) ? (float)v : 0f; }
+		public float GetFloat(string name) { object v; return properties.TryGetValue(Shader.PropertyToID(name), out v) ? (float)v : 0f; }
 	}
 
 	// Unity's built-in layers; the game's own layers are not set up here, so they give -1 as in Unity.
@@ -166,12 +162,8 @@ namespace UnityEngine
 	public sealed class RequireComponent : Attribute
 	{
 		public Type m_Type0;
-		public Type m_Type1;
-		public Type m_Type2;
 
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -181,25 +173,17 @@ namespace UnityEngine
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute {}
-
-	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class HideInInspector : Attribute {}
 
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public sealed class HeaderAttribute : Attribute
 	{
-		public readonly string header;
-
-		public HeaderAttribute(string header) { this.header = header; }
+		public HeaderAttribute(string header) {}
 	}
 
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public sealed class SpaceAttribute : Attribute
 	{
-		public readonly float height;
-
-		public SpaceAttribute() { height = 8f; }
-		public SpaceAttribute(float height) { this.height = height; }
+		public SpaceAttribute(float height) {}
 	}
 }

@@ -11,7 +11,7 @@
 //   ResourcesRoot: folder of Resources.Load.  AndroidJavaRegistry.Register(className, factory).
 // As in Unity: AddComponent on an active object runs Awake/OnEnable at once (build inactive, set fields, then
 // SetActive(true)); exceptions in engine-called code are logged (Debug.LogException) and the loop goes on;
-// Destroy acts at the end of the Step; a destroyed object == null; Instantiate copies public/[SerializeField]
+// Destroy acts at the end of the Step; a destroyed object == null; Instantiate copies public
 // fields, remapping references into the copied tree; deactivating an object stops its coroutines.
 // Prefab JSON: {"name":"X","components":["Type", {"type":"Type","field":value}],"children":[{...}]};
 // .asset JSON: {"type":"Type","field":value}; an Object field takes a Resources path. Loaded prefabs are
@@ -56,7 +56,7 @@ namespace UnityEngine
 
 		public static void Step(float deltaTime = 1f / 30f)
 		{
-			Time.deltaTime = deltaTime * Time.timeScale;
+			Time.deltaTime = deltaTime;
 			Time.now += Time.deltaTime;
 			Time.frameCount++;
 			Input.down = new HashSet<KeyCode>(Input.pending);
@@ -119,10 +119,7 @@ namespace UnityEngine
 			Time.now = 0;
 			Time.frameCount = 0;
 			Time.deltaTime = 0f;
-			Time.timeScale = 1f;
 			Resources.cache.Clear();
-			Application.platform = RuntimePlatform.Android;
-			Application.loadedLevelName = "";
 			Application.ForgetDataPath();
 			PlayerPrefs.values = null;
 			QuitRequested = false;
@@ -185,7 +182,6 @@ namespace UnityEngine
 
 		internal static void LoadLevel(string name)
 		{
-			Application.loadedLevelName = name;
 			foreach (GameObject go in SceneObjects())
 			{
 				if (go.transform.parent == null && !go.keepOnLoad)
@@ -293,14 +289,12 @@ namespace UnityEngine
 
 		public static float deltaTime { get; internal set; }
 		public static float time { get { return (float)now; } }
-		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; internal set; }
 	}
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow, Menu = 319,
+		Escape = 27,
 	}
 
 	public static class Input
@@ -311,11 +305,11 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 	}
 
-	public enum RuntimePlatform { WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 
 	public enum SystemLanguage { English = 10, Korean = 23 }
 
-	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+	public enum LogType { Error = 0, Log = 3, Exception = 4 }
 
 	public static class Application
 	{
@@ -327,11 +321,10 @@ namespace UnityEngine
 		public static event LogCallback logMessageReceived;
 
 		public static bool isPlaying { get { return true; } }
-		// The game's target device; a host or test may set another.
-		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-		public static SystemLanguage systemLanguage { get; set; } =
+		// The game's target device.
+		public static RuntimePlatform platform { get; } = RuntimePlatform.Android;
+		public static SystemLanguage systemLanguage { get; } =
 			System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "ko" ? SystemLanguage.Korean : SystemLanguage.English;
-		public static string loadedLevelName { get; internal set; } = "";
 
 		// GAME_DATA_PATH if set, else a temp folder of this run (dropped by EngineHost.Reset).
 		public static string persistentDataPath
@@ -420,7 +413,6 @@ namespace UnityEngine
 			return Values.TryGetValue(key, out v) && v.StartsWith(kind) ? v.Substring(2) : null;
 		}
 
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { string v = Get(key, "i:"); return v == null ? defaultValue : int.Parse(v); }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { string v = Get(key, "s:"); return v == null ? defaultValue : v; }

@@ -94,7 +94,6 @@ namespace UnityEngine
 		{
 			base.OnDestroyed();
 			StopAllCoroutines();
-			CancelInvoke();
 		}
 
 		// Runs the routine up to its first yield now; the frame loop resumes it.
@@ -130,8 +129,6 @@ namespace UnityEngine
 		{
 			EngineHost.Schedule(this, time, () => Messages.Call(this, methodName, null, false));
 		}
-
-		public void CancelInvoke() { EngineHost.scheduled.RemoveAll(s => s.owner == this); }
 	}
 
 	public class YieldInstruction {}
@@ -145,8 +142,7 @@ namespace UnityEngine
 
 	public class AsyncOperation : YieldInstruction
 	{
-		public virtual bool isDone { get { return true; } }
-		public virtual float progress { get { return isDone ? 1f : 0f; } }
+		public bool isDone { get { return true; } }
 	}
 
 	// A running routine: a stack of nested IEnumerators and what the top one waits for.
@@ -179,10 +175,6 @@ namespace UnityEngine
 			if (waitFor is Coroutine)
 			{
 				return ((Coroutine)waitFor).done;
-			}
-			if (waitFor is WWW)
-			{
-				return ((WWW)waitFor).isDone;
 			}
 			if (waitFor is AsyncOperation)
 			{

@@ -16,38 +16,34 @@ namespace UnityEngine
 		public Quaternion localRotation { get; set; } = Quaternion.identity;
 		public Vector3 localScale { get; set; } = Vector3.one;
 
+		// The world placement stays, as in Unity.
 		public Transform parent
 		{
 			get { return parentTransform; }
-			set { SetParent(value, true); }
-		}
-
-		public void SetParent(Transform parent, bool worldPositionStays)
-		{
-			if (parentTransform == parent)
+			set
 			{
-				return;
-			}
-			bool wasActive = gameObject.activeInHierarchy;
-			Vector3 worldPosition = position;
-			Quaternion worldRotation = rotation;
-			Vector3 worldScale = lossyScale;
-			if (parentTransform != null)
-			{
-				parentTransform.children.Remove(this);
-			}
-			parentTransform = parent;
-			if (parent != null)
-			{
-				parent.children.Add(this);
-			}
-			if (worldPositionStays)
-			{
+				if (parentTransform == value)
+				{
+					return;
+				}
+				bool wasActive = gameObject.activeInHierarchy;
+				Vector3 worldPosition = position;
+				Quaternion worldRotation = rotation;
+				Vector3 worldScale = lossyScale;
+				if (parentTransform != null)
+				{
+					parentTransform.children.Remove(this);
+				}
+				parentTransform = value;
+				if (value != null)
+				{
+					value.children.Add(this);
+				}
 				position = worldPosition;
 				rotation = worldRotation;
-				localScale = parent == null ? worldScale : Divide(worldScale, parent.lossyScale);
+				localScale = value == null ? worldScale : Divide(worldScale, value.lossyScale);
+				EngineHost.HierarchyActivityChanged(gameObject, wasActive);
 			}
-			EngineHost.HierarchyActivityChanged(gameObject, wasActive);
 		}
 
 		public Vector3 position
@@ -76,30 +72,6 @@ namespace UnityEngine
 
 		public Transform GetChild(int index) { return children[index]; }
 
-		// Looks among the direct children (active or not); "a/b" walks down a path.
-		public Transform Find(string name)
-		{
-			Transform current = this;
-			foreach (string part in name.Split('/'))
-			{
-				Transform next = null;
-				foreach (Transform child in current.children)
-				{
-					if (child.name == part)
-					{
-						next = child;
-						break;
-					}
-				}
-				if (next == null)
-				{
-					return null;
-				}
-				current = next;
-			}
-			return current;
-		}
-
 		public Vector3 TransformPoint(Vector3 point)
 		{
 			Vector3 p = localRotation * Vector3.Scale(localScale, point) + localPosition;
@@ -127,7 +99,7 @@ namespace UnityEngine
 	}
 
 	// Object.Instantiate of a GameObject: copies the tree and each component's serialized fields
-	// (public or [SerializeField]); references to objects inside the copied tree point into the copy.
+	// (public ones); references to objects inside the copied tree point into the copy.
 	internal static class Cloner
 	{
 		internal static Object Clone(GameObject original, Object wanted)
@@ -190,7 +162,7 @@ namespace UnityEngine
 				bool engineType = t.Namespace == "UnityEngine";
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || (!engineType && !f.IsPublic && !f.IsDefined(typeof(SerializeField), true)))
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || (!engineType && !f.IsPublic))
 					{
 						continue;
 					}
