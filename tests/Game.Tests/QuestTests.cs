@@ -122,6 +122,20 @@ public class QuestTests
 	}
 
 	[Fact]
+	public void UnlockChainWaitsWhenOnlyTheFacebookCharacterIsLocked()
+	{
+		UserDataManager user = NewUser();
+		user.UnlockCharacter(2000002);
+		user.UnlockCharacter(2000003);
+		CharacterUnlockQuest quest = user.GetCharacterUnlockQuest();
+
+		Assert.Null(quest.CheckCompletionAndAdvance());
+		Assert.Equal(-1, quest.targetId);
+		Assert.IsType<WaitContentUpdateForQuest>(quest.subquests.Get(0));
+		Assert.False(quest.isAchieved);
+	}
+
+	[Fact]
 	public void ThemeUnlockQuestOwnsItsThemeThenWaitsForContent()
 	{
 		UserDataManager user = NewUser();
