@@ -3,9 +3,10 @@ using UnityEngine;
 
 /// <summary>
 /// The first scene's script: downloads the asset bundles when bundleAddress is set, loads the data
-/// tables and the user data, then loads the lobby.
+/// tables and the user data, then loads the lobby. It shows how the download goes; a failed
+/// download stays on its error message.
 /// </summary>
-public class GameStarter : MonoBehaviour
+public class GameStarter : MonoBehaviour, AssetBundleDownloadListener
 {
   public const string LOBBY_LEVEL = "Lobby";
 
@@ -22,7 +23,22 @@ public class GameStarter : MonoBehaviour
       return;
     }
 
+    AssetBundleDownloader.progressListener = this;
     GenericSingleton<AssetBundleManager>.Instance.DownLoadAllAssetBundles(() => StartCoroutine(LoadData()), bundleAddress);
+  }
+
+  public void OnStartDownload(string fileName, int current, int total)
+  {
+    DebugUtil.Log("Downloading " + fileName + " (" + current + "/" + total + ")");
+  }
+
+  public void OnProgressDownload(float progress)
+  {
+  }
+
+  public void OnError(string message, bool needUpdate)
+  {
+    NotificationPopup.Instance.PopupWithNoButton(message);
   }
 
   /// <summary>
