@@ -277,15 +277,7 @@ public class UserDataManager : SingletonWithoutMono<UserDataManager>
 
 	public void FinishHoneyCollect(List<object> collection, Action<bool> onResponse)
 	{
-		gameServer.FinishCollect(GetUserId(), DNPServerCommunicator.HONEY, collection, total =>
-		{
-			if (total >= 0)
-			{
-				cached.eventItemCounter.honeys = total;
-				Save();
-			}
-			onResponse(total >= 0);
-		});
+		FinishCollect(DNPServerCommunicator.HONEY, collection, total => cached.eventItemCounter.honeys = total, onResponse);
 	}
 
 	/// <summary>
@@ -298,11 +290,19 @@ public class UserDataManager : SingletonWithoutMono<UserDataManager>
 
 	public void FinishDuckCollect(List<object> collection, Action<bool> onResponse)
 	{
-		gameServer.FinishCollect(GetUserId(), DNPServerCommunicator.DUCK, collection, total =>
+		FinishCollect(DNPServerCommunicator.DUCK, collection, total => cached.eventItemCounter.ducks = total, onResponse);
+	}
+
+	/// <summary>
+	/// Sends a finished collection; the server's new total is kept when it answers one.
+	/// </summary>
+	void FinishCollect(string kind, List<object> collection, Action<int> keepTotal, Action<bool> onResponse)
+	{
+		gameServer.FinishCollect(GetUserId(), kind, collection, total =>
 		{
 			if (total >= 0)
 			{
-				cached.eventItemCounter.ducks = total;
+				keepTotal(total);
 				Save();
 			}
 			onResponse(total >= 0);
