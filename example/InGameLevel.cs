@@ -24,7 +24,7 @@ public class VehicleReadout : MonoBehaviour
 /// <summary>
 /// The in-game scene as the engine would load it: the road's blocks with a wall beside the start,
 /// a box to jump onto, a springboard and a wall too tall to clear; the vehicle with its camera;
-/// spinning coins; the in-game UI with its pop-ups. Commands: send Vehicle Jump / Slide /
+/// spinning coins; the in-game UI with its pop-ups. Commands: send Vehicle Jump / Slide true /
 /// TransferLeft / TransferRight, click Revive / Advertise / ReviveClose.
 /// </summary>
 public static class InGameLevel

@@ -87,6 +87,10 @@ public static class LobbyLevel
 		Button(attendance.gameObject, "AttendanceClose", attendance.Close);
 		lobby.attendancePopup = attendance;
 
+		// Shown at the start when a finished collection reserved a prize; else it hides itself.
+		EventPrizePopup prize = Child(ui, "EventPrizePopup").AddComponent<EventPrizePopup>();
+		Button(prize.gameObject, "EventPrizeClose", prize.Close);
+
 		GameObject tip = Child(ui, "TipLabel");
 		tip.AddComponent<UILabel>();
 		tip.AddComponent<TipLabel>();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using UnityEngine;
 
 /// <summary>
@@ -8,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public static class Program
 {
-	const string HELP = "commands: click <object> | key <KeyCode> | swipe left|right | wait <frames> | send <object> <message> | quit";
+	const string HELP = "commands: click <object> | key <KeyCode> | swipe left|right | wait <frames> | send <object> <message> [true|false] | quit";
 
 	// Played when standard input gives nothing.
 	static readonly string[] demo = {
@@ -23,8 +24,7 @@ public static class Program
 	{
 		EngineHost.LevelLoaded += OnLevelLoaded;
 
-		// The first scene holds only the start component.
-		new GameObject("Start").AddComponent<GameStarter>().bundleAddress = Environment.GetEnvironmentVariable("GAME_BUNDLE_ADDRESS");
+		StartFirstScene(Environment.GetEnvironmentVariable("GAME_BUNDLE_ADDRESS"));
 		EngineHost.Run(10);
 		Print();
 		Console.WriteLine(HELP);
@@ -40,6 +40,21 @@ public static class Program
 		for (int i = 0; !typed && !Done() && i < demo.Length; ++i)
 		{
 			Execute(demo[i]);
+		}
+	}
+
+	/// <summary>
+	/// The first scene holds only the start component. Frames go on, at the engine's pace, until it
+	/// has loaded its first level (and so is gone) or shows its error, as a download takes time.
+	/// </summary>
+	public static void StartFirstScene(string bundleAddress)
+	{
+		GameStarter starter = new GameObject("Start").AddComponent<GameStarter>();
+		starter.bundleAddress = bundleAddress;
+		while (null != starter && null == UnityEngine.Object.FindObjectOfType<NotificationPopup>())
+		{
+			EngineHost.Step();
+			Thread.Sleep(1000 / 30);
 		}
 	}
 
@@ -64,9 +79,9 @@ public static class Program
 		}
 	}
 
-	static void Execute(string line)
+	public static void Execute(string line)
 	{
-		string[] words = line.Trim().Split((char[])null, 3, StringSplitOptions.RemoveEmptyEntries);
+		string[] words = line.Trim().Split((char[])null, 4, StringSplitOptions.RemoveEmptyEntries);
 		if (0 == words.Length)
 		{
 			return;
@@ -90,7 +105,8 @@ public static class Program
 				EngineHost.Run(int.Parse(words[1]));
 				break;
 			case "send":
-				Send(words[1], words[2], null);
+				// A value goes with the message as the game's input gives it, e.g. `send Vehicle Slide true`.
+				Send(words[1], words[2], 3 < words.Length ? (object)bool.Parse(words[3]) : null);
 				break;
 			case "quit":
 				quit = true;

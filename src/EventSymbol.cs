@@ -21,7 +21,7 @@ public class EventSymbol : CharacterSelectorGUIDecorator
 		// An empty targets array means the badge is never shown.
 		var contained = Array.Exists( targets, (e)=>{ return e == character.id; });
 
-		if( !gameObject.activeSelf && contained )
+		if( contained )
 		{
 			this.gameObject.SetActive(true);
 			this.tweener.PlayForward();

@@ -15,6 +15,7 @@ public class LobbyManager : GenericSingleton<LobbyManager>
   public UIPopupBase attendancePopup;
 
   private readonly Queue<DataPromotion> promotions = new Queue<DataPromotion>();
+  private bool started;
 
   void Awake()
   {
@@ -27,6 +28,7 @@ public class LobbyManager : GenericSingleton<LobbyManager>
 
   void Start()
   {
+    started = true;
     CsvDataManager.CsvUtil.ParseCsvData(PROMOTION_TABLE, AddPromotion);
 
     if (null != attendancePopup && AttendancePopup.AllowPopup(ATTENDANCE_PROMOTION_ID))
@@ -73,6 +75,14 @@ public class LobbyManager : GenericSingleton<LobbyManager>
 
   private void Cancel()
   {
+    // The notice is made outside the lobby and shows over everything in it.
+    NotificationPopup notice = FindObjectOfType<NotificationPopup>();
+    if (null != notice)
+    {
+      notice.Cancel();
+      return;
+    }
+
     UIPopupBase[] popups = GetComponentsInChildren<UIPopupBase>();
     if (0 < popups.Length)
     {
@@ -83,6 +93,18 @@ public class LobbyManager : GenericSingleton<LobbyManager>
     if (null != currentBody)
     {
       currentBody.Cancel();
+    }
+  }
+
+  /// <summary>
+  /// The body on screen shows a character unlocked after the lobby started ("Refresh" to its stage
+  /// and unlock performance); an unlock before that is shown by the body's own start.
+  /// </summary>
+  public void Refresh()
+  {
+    if (started && null != currentBody)
+    {
+      currentBody.SendMessage("Refresh", SendMessageOptions.DontRequireReceiver);
     }
   }
 

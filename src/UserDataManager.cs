@@ -227,6 +227,13 @@ public class UserDataManager : SingletonWithoutMono<UserDataManager>
 		}
 		cached.unlockedCharacterId = characterId;
 		Save();
+
+		// A lobby already open shows the unlock now, as it does on entering the lobby.
+		LobbyManager lobby = UnityEngine.Object.FindObjectOfType<LobbyManager>();
+		if (null != lobby)
+		{
+			lobby.Refresh();
+		}
 	}
 
 	public int GetUnlockedCharacterId()

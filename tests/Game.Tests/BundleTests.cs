@@ -86,6 +86,18 @@ public class BundleTests
 	}
 
 	[Fact]
+	public void HostStartWaitsForTheDownloadThenLoadsTheLobby()
+	{
+		EngineHost.Reset();
+		var levels = new List<string>();
+		EngineHost.LevelLoaded += levels.Add;
+		Program.StartFirstScene(Server("Extra.unity3d,2015-04-02 08:00:00\n", new Dictionary<string, byte[]> { { "Extra.unity3d", Zip("Extra/note.txt", "plain") } }));
+		EngineHost.LevelLoaded -= levels.Add;
+		AssetBundleDownloader.progressListener = null;
+		Assert.Equal(new[] { "Lobby" }, levels);
+	}
+
+	[Fact]
 	public void MissingBundleOrIndexReportsAConnectionErrorAndNeverFinishes()
 	{
 		EngineHost.Reset();

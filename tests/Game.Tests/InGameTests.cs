@@ -94,6 +94,12 @@ public class InGameTests
 		Assert.True(go.activeSelf);
 		Assert.Equal(10f, go.transform.localPosition.y);
 
+		// Back on a target while the badge reverses out: it stays.
+		symbol.OnCharacterChanged(Character(2000000));
+		symbol.OnCharacterChanged(Character(2000001));
+		EngineHost.Run(40);
+		Assert.True(go.activeSelf);
+
 		symbol.OnCharacterChanged(Character(2000000));
 		Assert.True(go.activeSelf);
 		EngineHost.Run(40);
@@ -188,8 +194,8 @@ public class InGameTests
 		vehicle.SendMessage("Jump");
 		EngineHost.Run(9);
 		Assert.True(vehicle.transform.position.y > 2f);
-		vehicle.SendMessage("Slide", true);
-		EngineHost.Run(5);
+		Program.Execute("send Vehicle Slide true"); // as the host's command gives it
+		EngineHost.Run(2);
 		Assert.Equal(0f, vehicle.transform.position.y);
 	}
 

@@ -75,7 +75,9 @@ public class LobbyTests : IDisposable
 		Assert.Null(Find("PurchasePopup"));
 		Assert.Equal("Not enough coins.", Text("NotificationPopup"));
 		Assert.NotNull(Find("PurchaseButton"));
-		Click("NotificationPopup");
+		Escape(); // closes the notice, and only it
+		Assert.Null(Find("NotificationPopup"));
+		Assert.Null(Find("QuitPopup"));
 
 		user.coins = 5000;
 		Click("PurchaseButton");
@@ -150,6 +152,19 @@ public class LobbyTests : IDisposable
 		Assert.Null(Find(NGUIHelper.INPUT_BLOCKER_NAME));
 		Assert.Equal(0, SingletonWithoutMono<UserDataManager>.Instance.GetUnlockedCharacterId());
 		Assert.NotNull(Find("PurchaseButton"));
+	}
+
+	[Fact]
+	public void FacebookUnlockWhileTheLobbyIsOpenPlaysOnItsCharacter()
+	{
+		LateLoginProcess.SimpleLogin(() => { });
+		OpenLobby();
+		ClosePromotion();
+		Click("FacebookLoginButton");
+		Assert.Equal("PANDA", NameTexture());
+		Assert.NotNull(Find("UnlockText"));
+		EngineHost.Run(60);
+		Assert.Equal(0, SingletonWithoutMono<UserDataManager>.Instance.GetUnlockedCharacterId());
 	}
 
 	[Fact]

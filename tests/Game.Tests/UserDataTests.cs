@@ -53,9 +53,11 @@ public class UserDataTests
 		Assert.False(duck.DoesAllowItemDrop());
 		duck.Dispose();
 		Assert.Equal(1, manager.GetDuckCount());
-		var prize = new GameObject("EventPrize").AddComponent<EventPrizePopup>();
+		LobbyLevel.Build();
 		EngineHost.Step();
-		Assert.True(prize.gameObject.activeSelf); // the prize shows in the lobby
+		GameObject prize = GameObject.Find("EventPrizePopup"); // the prize shows in the lobby
+		GameObject.Find("EventPrizeClose").SendMessage("OnClick");
+		Assert.False(prize.activeSelf);
 		Assert.False(new DuckCollection().DoesAllowItemDrop()); // a user with a duck draws none
 	}
 
