@@ -77,7 +77,7 @@ public abstract class BaseCollection : IDisposable
 
 	public void Dispose()
 	{
-		if (!isReady)
+		if (collection == null)
 		{
 			return;
 		}

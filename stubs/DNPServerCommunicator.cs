@@ -135,8 +135,9 @@ public class DNPServerCommunicator
 	}
 
 	/// <summary>
-	/// Counts the collected times that lie within the open collection (one at most for a duck)
-	/// and answers the user's new total, or -1 when no collection of the kind is open.
+	/// Counts the collected times that lie within the user's last collection of the kind (one at
+	/// most for a duck), a leftover of an earlier one too, and answers the user's new total, or -1
+	/// when none was started.
 	/// </summary>
 	public void FinishCollect(string userId, string kind, List<object> times, Action<int> onFinished)
 	{
@@ -146,7 +147,6 @@ public class DNPServerCommunicator
 			onFinished(-1);
 			return;
 		}
-		collectStarts.Remove(userId + kind);
 
 		double now = GetTime();
 		int collected = 0;

@@ -60,6 +60,36 @@ public class UserDataTests
 	}
 
 	[Fact]
+	public void FullHoneyCollectionIsCountedOnDispose()
+	{
+		UserDataManager manager = NewSession();
+		Login();
+		manager.currentFacebookService.Login(ok => { });
+		var honey = new HoneyCollection();
+		for (int i = 0; i < 120; i++)
+		{
+			honey.Add(manager.GetCurrentServerTime());
+		}
+		honey.Dispose();
+		Assert.Equal(100, manager.userData.eventItemCounter.honeys);
+	}
+
+	[Fact]
+	public void HoneyCollectionOpensAfterTwoWereOpenAtOnce()
+	{
+		UserDataManager manager = NewSession();
+		Login();
+		manager.currentFacebookService.Login(ok => { });
+		var first = new HoneyCollection();
+		var second = new HoneyCollection();
+		second.Add(manager.GetCurrentServerTime());
+		first.Dispose();
+		second.Dispose();
+		Assert.True(new HoneyCollection().DoesAllowItemDrop());
+		Assert.Equal(1, manager.userData.eventItemCounter.honeys);
+	}
+
+	[Fact]
 	public void ShopItemsAndPackagesLandInTheUserData()
 	{
 		UserDataManager manager = NewSession();
