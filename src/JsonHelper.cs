@@ -143,7 +143,7 @@ internal class JsonHelper : SingletonWithoutMono<JsonHelper>
             {
                 // The value is encrypted as its ToString text, so every type comes back as a
                 // string and has to be parsed again when read.
-                ret = AES256Cipher.AES_encrypt(value.ToString(), this.encryptKey);
+                ret = AES256Cipher.AES_encrypt(Convert.ToString(value), this.encryptKey);
             }
             else
             {

@@ -117,6 +117,12 @@ public class UserDataJsonTests
 	}
 
 	[Fact]
+	public void MessageWithoutParametersHasNone()
+	{
+		Assert.Null(new DataMessage().messageParams);
+	}
+
+	[Fact]
 	public void RemovingFromAListRemovesAdjacentMatches()
 	{
 		var list = new List<object>();
