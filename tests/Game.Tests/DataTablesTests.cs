@@ -123,6 +123,9 @@ public class DataTablesTests
 		Assert.Equal(new[] { typeof(FreeCoins), typeof(FreeCharacter), typeof(CharacterCoupon) },
 			starter.contents.Cast<UserItem>().Select(i => i.GetType()));
 		Assert.Single(SingletonWithoutMono<Package>.Instance.Get(9000002).contents);
+		Assert.NotNull(starter.thumbImage);
+		Assert.NotNull(SingletonWithoutMono<Package>.Instance.Get(9000002).thumbImage);
+		Assert.NotEqual("PURCHASE_ERROR_INVALID_PRODUCT", Localization.Get("PURCHASE_ERROR_INVALID_PRODUCT"));
 
 		Assert.Equal(3, SingletonWithoutMono<Currency>.Instance.GetAllCurrency().Count);
 		Assert.Equal("ATTENDANCE", SingletonWithoutMono<CsvDataManager.Event>.Instance.GetEventsList()[0].eventName);
