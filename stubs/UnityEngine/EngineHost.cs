@@ -382,7 +382,7 @@ namespace UnityEngine
 				Console.Error.WriteLine(type + ": " + text);
 			}
 			Exception e = message as Exception;
-			Application.Log(e != null ? e.GetType().Name + ": " + e.Message : text, e != null ? e.StackTrace : Environment.StackTrace, type);
+			Application.Log(e != null ? e.GetType().Name + ": " + e.Message : text, e != null ? e.StackTrace ?? "" : Environment.StackTrace, type);
 		}
 	}
 
