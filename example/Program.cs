@@ -23,8 +23,7 @@ public static class Program
 	{
 		EngineHost.LevelLoaded += OnLevelLoaded;
 
-		// The first scene holds only the start component.
-		new GameObject("Start").AddComponent<GameStarter>().bundleAddress = Environment.GetEnvironmentVariable("GAME_BUNDLE_ADDRESS");
+		BuildFirstScene();
 		EngineHost.Run(10);
 		Print();
 		Console.WriteLine(HELP);
@@ -41,6 +40,18 @@ public static class Program
 		{
 			Execute(demo[i]);
 		}
+	}
+
+	/// <summary>
+	/// The first scene holds the start component and the log viewer.
+	/// </summary>
+	public static void BuildFirstScene()
+	{
+		new GameObject("Start").AddComponent<GameStarter>().bundleAddress = Environment.GetEnvironmentVariable("GAME_BUNDLE_ADDRESS");
+		GameObject reporter = new GameObject("Reporter");
+		reporter.AddComponent<Reporter>();
+		reporter.AddComponent<ReporterGUI>();
+		reporter.AddComponent<ReporterMessageReceiver>();
 	}
 
 	static bool Done()

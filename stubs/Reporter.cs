@@ -1,6 +1,6 @@
-// Stand-in for the in-game log viewer (Reporter): no viewer is drawn; while enabled it keeps every
-// log the engine reports (Application.logMessageReceived), in order, as Reporter.Log entries that
-// ReporterExtension saves.
+// Stand-in for the in-game log viewer (Reporter): no viewer is drawn; it keeps itself across level
+// loads and, while enabled, every log the engine reports (Application.logMessageReceived), in order,
+// as Reporter.Log entries. Its save button is the message SaveLogs: ReporterExtension saves them.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -16,6 +16,10 @@ public class Reporter : MonoBehaviour
 	}
 
 	public List<Log> logs = new List<Log>();
+
+	void Awake() { DontDestroyOnLoad(gameObject); }
+
+	void SaveLogs() { Debug.Log("Logs saved to " + ReporterExtension.save(logs)); }
 
 	void OnEnable() { Application.logMessageReceived += CaptureLog; }
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -88,6 +89,23 @@ public class ServicesTests
 		Assert.Equal("it\"s broken", entry["message"]);
 		Assert.Contains("SavedLogReadsBack", (string)entry["stacktrace"]);
 		File.Delete(path);
+	}
+
+	[Fact]
+	public void FirstScenesReporterOutlivesTheLoadAndSavesTheLogsOnItsMessage()
+	{
+		EngineHost.Reset();
+		Program.BuildFirstScene();
+		EngineHost.Run(10);
+		Assert.Null(GameObject.Find("Start"));
+		Debug.LogException(new System.Exception("x"));
+		GameObject.Find("Reporter").SendMessage("SaveLogs");
+
+		string path = Assert.Single(Directory.GetFiles(Application.persistentDataPath, "logs_*.txt"));
+		string saved = File.ReadAllText(path);
+		Assert.Contains("data tables and the user data loaded", saved);
+		Assert.Contains("Exception: x", saved);
+		Assert.EndsWith(path, GameObject.Find("Reporter").GetComponent<Reporter>().logs.Last().condition);
 	}
 
 	[Fact]
