@@ -22,6 +22,8 @@ public class GamePlayManager : GenericSingleton<GamePlayManager>
 	{
 		paused = true;
 		crashedInto = obstacle;
+		string[] deathSounds = SoundManager.defaultSounds.deathSound;
+		GenericSingleton<SoundManager>.Instance.PlaySoundEffect(deathSounds[Random.Range(0, deathSounds.Length)], true);
 		InGameUIManager.RevivePopup.Open();
 	}
 

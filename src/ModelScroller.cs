@@ -70,6 +70,7 @@ public class ModelScroller : MonoBehaviour
     if (0 <= currentIndex)
     {
       models[currentIndex].SetActive(false);
+      GenericSingleton<SoundManager>.Instance.PlaySoundEffect(SoundManager.defaultSounds.characterSelection, true);
     }
 
     currentIndex = index;

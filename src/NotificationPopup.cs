@@ -59,6 +59,11 @@ public class NotificationPopup : UIPopupBase
     Open();
   }
 
+  protected override string openSound
+  {
+    get { return SoundManager.defaultSounds.popupNotification; }
+  }
+
   void OnClick()
   {
     if (closable)

@@ -46,6 +46,10 @@ public class PopupPurchase : UIPopupBase
     {
       NotificationPopup.Instance.Popup("PURCHASE_NOT_ENOUGH_COIN");
     }
+    else
+    {
+      GenericSingleton<SoundManager>.Instance.PlaySoundEffect(SoundManager.defaultSounds.purchaseSound, true);
+    }
 
     Finish(paid ? Result.OK : Result.NOT_ENOUGH_COIN);
   }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -48,6 +49,16 @@ public class LobbyTests : IDisposable
 
 	static void Escape() { EngineHost.PressKey(KeyCode.Escape); EngineHost.Run(2); }
 
+	/// <summary>
+	/// The sounds playing after the action, once the earlier ones have played out.
+	/// </summary>
+	static string Sounds(Action action)
+	{
+		EngineHost.Run(5);
+		action();
+		return string.Join(" ", UnityEngine.Object.FindObjectsOfType<SoundController>().Where(s => s.audio.isPlaying).Select(s => s.name).OrderBy(n => n));
+	}
+
 	static string NameTexture() { return Find("CharacterName").GetComponent<UITexture>().mainTexture.name; }
 
 	static void ClosePromotion() { Escape(); }
@@ -93,6 +104,26 @@ public class LobbyTests : IDisposable
 		Assert.Empty(loadedLevels);
 		EngineHost.Run(40);
 		Assert.Equal(new[] { "InGame" }, loadedLevels);
+	}
+
+	[Fact]
+	public void PopupsSwipesPurchasesAndTheCrashPlayTheDefaultSounds()
+	{
+		// The engine's reset destroyed the objects the sound pool still holds.
+		SoundPool.Instance.Reset();
+		Assert.Equal("button", Sounds(() => OpenLobby()));
+		Assert.Equal("button", Sounds(ClosePromotion));
+		Assert.Equal("button", Sounds(() => Swipe(-200f)));
+		Click("PurchaseButton");
+		Assert.Equal("button popup", Sounds(() => Click("PurchaseOK")));
+		Click("NotificationPopup");
+		user.coins = 5000;
+		Click("PurchaseButton");
+		Assert.Equal("button purchase", Sounds(() => Click("PurchaseOK")));
+
+		SingletonWithoutMono<UserDataManager>.Instance.SetCurrentCharacterId(CsvDataManager.Character.DEFAULT_CHARACTER_ID);
+		InGameLevel.Build();
+		Assert.Equal("button death", Sounds(() => GenericSingleton<GamePlayManager>.Instance.GameOver(null)));
 	}
 
 	[Fact]

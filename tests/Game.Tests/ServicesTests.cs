@@ -49,6 +49,7 @@ public class ServicesTests
 	public void SoundsPlayFromTheDefaultListMutedAsTheLocalSettingsSay()
 	{
 		EngineHost.Reset();
+		SoundPool.Instance.Reset();
 		PlayerPrefs.SetInt("MuteBgmSound", 0);
 		PlayerPrefs.SetInt("MuteEffectSound", 1);
 		var sounds = SoundManager.Instance;
