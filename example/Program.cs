@@ -44,13 +44,18 @@ public static class Program
 	}
 
 	/// <summary>
-	/// The first scene holds only the start component. Frames go on, at the engine's pace, until it
-	/// has loaded its first level (and so is gone) or shows its error, as a download takes time.
+	/// The first scene holds the start component and the log viewer. Frames go on, at the engine's
+	/// pace, until the start has loaded its first level (and so is gone) or shows its error, as a
+	/// download takes time.
 	/// </summary>
 	public static void StartFirstScene(string bundleAddress)
 	{
 		GameStarter starter = new GameObject("Start").AddComponent<GameStarter>();
 		starter.bundleAddress = bundleAddress;
+		GameObject reporter = new GameObject("Reporter");
+		reporter.AddComponent<Reporter>();
+		reporter.AddComponent<ReporterGUI>();
+		reporter.AddComponent<ReporterMessageReceiver>();
 		while (null != starter && null == UnityEngine.Object.FindObjectOfType<NotificationPopup>())
 		{
 			EngineHost.Step();

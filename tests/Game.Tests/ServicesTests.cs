@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -48,6 +49,7 @@ public class ServicesTests
 	public void SoundsPlayFromTheDefaultListMutedAsTheLocalSettingsSay()
 	{
 		EngineHost.Reset();
+		SoundPool.Instance.Reset();
 		PlayerPrefs.SetInt("MuteBgmSound", 0);
 		PlayerPrefs.SetInt("MuteEffectSound", 1);
 		var sounds = SoundManager.Instance;
@@ -88,6 +90,22 @@ public class ServicesTests
 		Assert.Equal("it\"s broken", entry["message"]);
 		Assert.Contains("SavedLogReadsBack", (string)entry["stacktrace"]);
 		File.Delete(path);
+	}
+
+	[Fact]
+	public void FirstScenesReporterOutlivesTheLoadAndSavesTheLogsOnItsMessage()
+	{
+		EngineHost.Reset();
+		Program.StartFirstScene(null);
+		Assert.Null(GameObject.Find("Start"));
+		Debug.LogException(new System.Exception("x"));
+		GameObject.Find("Reporter").SendMessage("SaveLogs");
+
+		string path = Assert.Single(Directory.GetFiles(Application.persistentDataPath, "logs_*.txt"));
+		string saved = File.ReadAllText(path);
+		Assert.Contains("data tables and the user data loaded", saved);
+		Assert.Contains("Exception: x", saved);
+		Assert.EndsWith(path, GameObject.Find("Reporter").GetComponent<Reporter>().logs.Last().condition);
 	}
 
 	[Fact]
