@@ -16,7 +16,7 @@ public class CategoryManager
 
     public static int AddCSVType(int id, CSVType type)
     {
-        if (id > ID_OFFSET)
+        if (id >= ID_OFFSET)
         {
             throw new ArgumentOutOfRangeException("invalid id to add CSVType value : " + id);
         }

@@ -75,9 +75,8 @@ public class CsvRow : List<string>
 				return 0;
 			}
 			
-			// Single.Parse uses the current culture, so a comma-decimal locale can read "1.5"
-			// differently.
-			float value = System.Single.Parse(valueString);
+			// The data files write a point for decimals, whatever the device's culture.
+			float value = System.Single.Parse(valueString, System.Globalization.CultureInfo.InvariantCulture);
 			return value;
 		}
 		
@@ -279,12 +278,15 @@ public class CsvParser
 			{
 				if (isInsideQuote)
 				{
-					// A quote that closes right after another quote emits one literal quote, so
-					// """a""" gives "a" with its quotes.
-					if (i - 1 >= lineStartIndex && line[i - 1] == quote)
+					// Two quotes inside quotes emit one literal quote, so """a""" gives "a" with its
+					// quotes and "" gives an empty cell.
+					if (i + 1 < lineEndIndex && line[i + 1] == quote)
+					{
 						cellString.Append(quote);
-					
-					isInsideQuote = false;
+						i += 1;
+					}
+					else
+						isInsideQuote = false;
 				}
 				
 				else

@@ -162,7 +162,7 @@ public class DataRankingFriend : DataFriend {
 	/// </summary>
 	public bool canSendClover {
 		get {
-			return message_blocked;
+			return !message_blocked;
 		}
 	}
 }

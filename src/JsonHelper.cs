@@ -52,14 +52,19 @@ internal class JsonHelper : SingletonWithoutMono<JsonHelper>
                 var clone = new List<object>();
                 for (var i = 0; i < data.Count; ++i)
                 {
-                    // Lists are copied one level deep: nested dictionaries are cloned, but other
-                    // items, nested lists included, are shared with the original.
+                    // Nested dictionaries and lists are cloned; other items are shared with the
+                    // original.
                     if(data[i].GetType() == typeof(Dictionary<string, object>)) 
                     {
                         var dict = data[i] as Dictionary<string, object>;
                         
                         var clonedDict = CloneDictinary(dict);
                         clone.Add(clonedDict);
+                    }
+                    else if(data[i].GetType() == typeof(List<object>))
+                    {
+                        // A nested list goes through the same walk, under its key.
+                        clone.Add(CloneDictinary(new Dictionary<string, object> { { entry.Key, data[i] } })[entry.Key]);
                     }
                     else
                     {
@@ -108,12 +113,21 @@ internal class JsonHelper : SingletonWithoutMono<JsonHelper>
                 var data = jsonData[key] as List<object>;
                 for(int i = 0; i < data.Count; ++i)
                 {
-                    // List items must be non-null, because GetType is called on them.
+                    // Null items are kept as they are.
+                    if(data[i] == null)
+                    {
+                        continue;
+                    }
                     if(data[i].GetType() == typeof(Dictionary<string, object>))
                     {
                         var dict = data[i] as Dictionary<string, object>;
                         this.EncryptAllValues(dict, encode);
                     } 
+                    else if(data[i].GetType() == typeof(List<object>))
+                    {
+                        // A nested list goes through the same pass, under its key.
+                        this.EncryptAllValues(new Dictionary<string, object> { { key, data[i] } }, encode);
+                    }
                     else
                     {
                         // Plain list items are replaced in place by their encrypted or decrypted
@@ -169,7 +183,7 @@ internal class JsonHelper : SingletonWithoutMono<JsonHelper>
             // then its expanded contents.
             builder.AppendFormat("{2}{0} : {1}\n", key, value, indent);
 
-            if(isPrintInner)
+            if(isPrintInner && value != null)
             {
                 var valueType = value.GetType();
                 if(valueType == typeof(Dictionary<string, object>))
@@ -214,12 +228,12 @@ internal class JsonHelper : SingletonWithoutMono<JsonHelper>
 
     public bool GetEncryptDataToBool(Dictionary<string, object> jsonData, string name)
     {
-        // A missing key is first stored as an encrypted 0, so a missing int reads as 0. A missing
-        // bool throws, because "0" is not a valid Boolean string.
+        // A missing key is first stored as an encrypted 0, so a missing int reads as 0 and a
+        // missing bool as false.
         IfKeyNotContainInsertKey(jsonData, name);
 
         string decResult = EncryptValue(jsonData[name], false);
-        return Convert.ToBoolean(decResult);
+        return decResult != "0" && Convert.ToBoolean(decResult);
     }
 
 

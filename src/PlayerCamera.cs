@@ -31,6 +31,7 @@ public class PlayerCamera : MonoBehaviour {
 	private float rotationOffset;
 	private float heightOffset;
 	private Vector3 shakeOffset;
+	private Vector3 appliedShakeOffset;
 	private float yVelocity;
 	private float defaultFov;
 	private float destinationFov;
@@ -103,6 +104,7 @@ public class PlayerCamera : MonoBehaviour {
 	}
 
 	void LateUpdate() {
+		transform.localPosition -= appliedShakeOffset;
 		// The position is recomputed only when the player moves, and the frame time gathered since
 		// the last move is passed as the step.
 		if (oldPlayerPosition.GetPosition() != playerPosition) {
@@ -113,8 +115,9 @@ public class PlayerCamera : MonoBehaviour {
 			fixedDeltaTime = 0.0f;
 		}
 
-		// The shake offset is added on top of the followed position every frame, even when the
-		// player has not moved and the position is not recomputed.
+		// The shake offset is added on top of the followed position every frame, and the last
+		// frame's offset is taken off first, so it does not add up while the player stands still.
+		appliedShakeOffset = shakeOffset;
 		transform.localPosition += shakeOffset;
 		UpdateFov(Time.deltaTime);
 	}

@@ -109,10 +109,11 @@ public class PopupRevive : UIPopupBase
 
   public void OnAdFinished(AdResult result)
   {
-    // Any result other than FINISHED leaves the flag set, so the wait never ends and no revive is
-    // granted.
+    // Any result other than FINISHED grants no revive: the wait ends and the countdown starts again.
     if (AdResult.FINISHED != result)
     {
+      StopAllCoroutines();
+      OnEnable();
       return;
     }
 

@@ -8,10 +8,6 @@ public class SoundController : MonoBehaviour
 
     private WaitForSeconds waitInstruction;
 
-    /// <summary>
-    /// The volume argument is not applied here; callers set the volume on the audio source
-    /// directly.
-    /// </summary>
     public void Play(bool looping, float volume, bool mute, OnPlayCompleted onComplete)
     {
         if (this.audio.clip == null)
@@ -20,6 +16,7 @@ public class SoundController : MonoBehaviour
         }
 
         this.audio.loop = looping;
+        this.audio.volume = volume;
         this.audio.mute = mute;
         
         this.audio.Play();

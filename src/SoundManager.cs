@@ -32,7 +32,7 @@ public class SoundManager : GenericSingleton<SoundManager>
     private bool[] muteSetting = new bool[] { true, true };
     private float[] volumeSetting = new float[] { 1f, 1f };
 
-    private Dictionary<string, GameObject> loopList = new Dictionary<string, GameObject>();
+    private Dictionary<string, List<GameObject>> loopList = new Dictionary<string, List<GameObject>>();
 
     private void Awake()
     {
@@ -76,6 +76,10 @@ public class SoundManager : GenericSingleton<SoundManager>
 
         var controller = obj.GetComponent<SoundController>();
         controller.audio.Stop();
+        if (loopList.ContainsKey(name))
+        {
+            loopList[name].Remove(obj.gameObject);
+        }
 
         SoundPool.Instance.PoolObject(obj.gameObject);
     }
@@ -115,9 +119,13 @@ public class SoundManager : GenericSingleton<SoundManager>
         controller.Play(looping, volume, mute, onPlayComplted);
 
         //!playOnce 인경우 리스트에 담아서 관리한다.
-        if(!playOnce && loopList.ContainsKey(name) == false)
+        if(!playOnce)
         {
-            loopList.Add(name, go);
+            if (loopList.ContainsKey(name) == false)
+            {
+                loopList.Add(name, new List<GameObject>());
+            }
+            loopList[name].Add(go);
         }
         return controller;
     }
@@ -156,8 +164,10 @@ public class SoundManager : GenericSingleton<SoundManager>
         
         if(loopList.ContainsKey(key))
         {
-            var go = loopList[key];
-            SoundPool.Instance.PoolObject(go);
+            foreach (var go in loopList[key])
+            {
+                SoundPool.Instance.PoolObject(go);
+            }
             loopList.Remove(key);
         }
     }

@@ -37,6 +37,10 @@ internal class SoundPool : SingletonWithoutMono<SoundPool>
         for (int i = 0; i < numberOfItems; ++i)
         {
             GameObject reserveObj = this.Instantiate(resourceFilePath);
+            if (reserveObj == null)
+            {
+                return;
+            }
             PoolObject(reserveObj);
         }
     }

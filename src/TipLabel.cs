@@ -6,10 +6,7 @@ public class TipLabel : MonoBehaviour
 {
   public float tipChangeInterval = 2.0f;
   private UILabel label;
-  /// <summary>
-  /// Static, so every instance shares the last interval assigned in Awake.
-  /// </summary>
-  static private WaitForSeconds waitForChange;
+  private WaitForSeconds waitForChange;
 
 	private void Awake()
   {

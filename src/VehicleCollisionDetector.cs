@@ -95,8 +95,9 @@ public class VehicleCollisionDetector : VehicleComponent
 		else
 		{
 			// Backward into an earlier block: the boundary is the old block's start, so the
-			// interpolation weight is the distance travelled back in the old block.
-			adjustedAltitude = Mathf.Lerp(prevAltitude, altitude, prevDistanceFromLaneStart / deltaLength);
+			// interpolation weight is the distance travelled back in the old block, out of the
+			// frame's travel (deltaLength is negative when moving back).
+			adjustedAltitude = Mathf.Lerp(prevAltitude, altitude, prevDistanceFromLaneStart / -deltaLength);
 
 			Vector2 from = new Vector2(prevDistanceFromLaneStart, prevAltitude);
 			Vector2 to = new Vector2(0, adjustedAltitude);

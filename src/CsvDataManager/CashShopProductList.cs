@@ -58,7 +58,7 @@ namespace CsvDataManager
                 cashshopPidOnCurrentDevice = csvRow.GetString(salesInfoIndex + 2);
                 cashshopPriceOnCurrentDevice = csvRow.GetString(salesInfoIndex + 3);
             }
-            double priceInRealMoney = Convert.ToDouble(cashshopPriceOnCurrentDevice);
+            double priceInRealMoney = Convert.ToDouble(cashshopPriceOnCurrentDevice, System.Globalization.CultureInfo.InvariantCulture);
 
             DataShopProduct dataShopProduct = new DataShopProduct(id, productName, info, priceId, priceCount, giftId, (float)priceInRealMoney, giftLimit, iconName, cashshopPidOnCurrentDevice);
             productList.Add(dataShopProduct);

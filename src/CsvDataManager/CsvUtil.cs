@@ -123,17 +123,18 @@ namespace CsvDataManager {
             else
                 csvParser = new CsvParser(fileName,',','\"', '\n');
 
-            // Any exception raised while reading rows or inside the callback ends the load. Rows
-            // already added stay, and nothing is reported to the caller.
-            try {
-                while (csvParser.HasNextRow()) {
-                    CsvRow row = csvParser.NextRow();
+            // An exception raised while reading a row or inside the callback is logged, and the
+            // load goes on with the next row.
+            while (csvParser.HasNextRow()) {
+                CsvRow row = csvParser.NextRow();
+                try {
                     int categoryId = row.GetInt(0);
 
                     parseCsvDetailData(csvParser, row, categoryId);
                 }
-            }
-            catch (Exception) {
+                catch (Exception e) {
+                    Debug.LogException(e);
+                }
             }
 		}
 		#endregion

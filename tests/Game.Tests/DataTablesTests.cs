@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using CsvDataManager;
@@ -21,11 +22,11 @@ public class DataTablesTests
 	[Fact]
 	public void ParserSplitsCellsOnDelimitersOutsideQuotesAndKeepsEmptyCells()
 	{
-		string text = "1,\"a,b\",,\"\"\"q\"\"\",x\\ny\r\n\n2,last,";
+		string text = "1,\"a,b\",,\"\"\"q\"\"\",x\\ny,\"a\"\"b\",\"\"\r\n\n2,last,";
 		var rows = ReadAll(new CsvParser(text, text.Length));
 
 		Assert.Equal(3, rows.Count);
-		Assert.Equal(new[] { "1", "a,b", "", "\"q\"", "x\ny" }, rows[0]);
+		Assert.Equal(new[] { "1", "a,b", "", "\"q\"", "x\ny", "a\"b", "" }, rows[0]);
 		Assert.Empty(rows[1]);
 		Assert.Equal(new[] { "2", "last", "" }, rows[2]);
 
@@ -38,10 +39,25 @@ public class DataTablesTests
 		Assert.Throws<Exception>(() => row.GetString(4));
 		Assert.False(semicolons.HasNextRow());
 		Assert.Throws<Exception>(() => semicolons.NextRow());
+
+		// The data's decimal point reads the same on a device whose culture writes a comma.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = comma;
+		try
+		{
+			Assert.Equal(1.5f, new CsvParser("1.5", 3).NextRow().GetFloat(0));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]
-	public void LoaderStopsSilentlyAtTheFirstRowItCannotRead()
+	public void LoaderLogsARowItCannotReadAndGoesOn()
 	{
 		EngineHost.Reset();
 		string root = EngineHost.ResourcesRoot;
@@ -49,6 +65,9 @@ public class DataTablesTests
 		Directory.CreateDirectory(Path.Combine(temp, "Csv"));
 		File.WriteAllText(Path.Combine(temp, "Csv", "broken.txt"), "50,1\n\n50,3\n");
 		var ids = new List<int>();
+		var logged = new List<LogType>();
+		Application.LogCallback onLog = (condition, stackTrace, type) => logged.Add(type);
+		Application.logMessageReceived += onLog;
 		try
 		{
 			EngineHost.ResourcesRoot = temp;
@@ -56,11 +75,13 @@ public class DataTablesTests
 		}
 		finally
 		{
+			Application.logMessageReceived -= onLog;
 			EngineHost.ResourcesRoot = root;
 			Directory.Delete(temp, true);
 		}
-		// The empty row has no category cell, so reading ends there.
-		Assert.Equal(new[] { 1 }, ids);
+		// The empty row has no category cell: it is logged, and the next row is read.
+		Assert.Equal(new[] { 1, 3 }, ids);
+		Assert.Equal(new[] { LogType.Exception }, logged);
 	}
 
 	[Fact]

@@ -169,6 +169,21 @@ public class InGameTests
 	}
 
 	[Fact]
+	public void ReviveAdSkippedGrantsNothingAndTheCountdownGoesOn()
+	{
+		PopupRevive revive = Crash(0);
+		string loaded = null;
+		System.Action<string> onLoaded = name => loaded = name;
+		EngineHost.LevelLoaded += onLoaded;
+		UnityEngine.Advertisements.Advertisement.nextResult = UnityEngine.Advertisements.ShowResult.Skipped;
+		revive.OnAdvertise();
+		EngineHost.Run(160);
+		EngineHost.LevelLoaded -= onLoaded;
+		Assert.Equal("Lobby", loaded);
+		Assert.Equal(0u, GenericSingleton<GameStatisticsManager>.Instance.GetContinueCount());
+	}
+
+	[Fact]
 	public void ReviveTimingOutGivesUpAndReturnsToTheLobby()
 	{
 		PopupRevive revive = Crash(5000);
@@ -270,6 +285,18 @@ public class InGameTests
 		Assert.Equal(3f, offset.y, 3);
 		Assert.Equal(-6f, offset.z, 3);
 		Assert.Equal(60f, cam.GetComponent<Camera>().fieldOfView);
+
+		// A shake while the player stands still ends back at the followed position.
+		GameObject still = new GameObject("StillCamera");
+		still.transform.parent = new GameObject("Stand").transform;
+		still.AddComponent<Camera>();
+		PlayerCamera shaking = still.AddComponent<PlayerCamera>();
+		shaking.viewPoint = view.transform;
+		EngineHost.Step();
+		Vector3 followed = still.transform.position;
+		shaking.Shake(0.5f);
+		EngineHost.Run(30);
+		Assert.True((still.transform.position - followed).magnitude < 0.001f);
 	}
 
 	[Fact]

@@ -67,6 +67,19 @@ public class ServicesTests
 		Assert.True(bgm.audio.mute);
 		Assert.Equal(0f, bgm.audio.volume);
 
+		// Unmuted, the pooled source plays at the group's volume; a stopped loop leaves its name,
+		// and a loop played twice stops twice under it.
+		sounds.StopLoopSound("lobby");
+		sounds.SetGroupMute(SoundType.BGM, false);
+		Assert.Equal(1f, sounds.Play(SoundType.BGM, "lobby", false).audio.volume);
+		sounds.SoundStop(SoundType.BGM, "lobby");
+		var oneShot = sounds.Play(SoundType.BGM, "lobby", true);
+		var first = sounds.Play(SoundType.BGM, "lobby", false);
+		var second = sounds.Play(SoundType.BGM, "lobby", false);
+		sounds.StopLoopSound("lobby");
+		Assert.True(oneShot.gameObject.activeSelf);
+		Assert.False(first.gameObject.activeSelf || second.gameObject.activeSelf);
+
 		// The one-shot effect goes back to the pool once its clip has played.
 		EngineHost.Run(10);
 		Assert.True(finished);

@@ -50,6 +50,7 @@ public class UserDataJsonTests
 
 		root.GetList("nicknames").Add(helper.EncryptValue("bee"));
 		root.GetList("nicknames").Add(helper.EncryptValue("honey, \"dear\""));
+		root.GetList("grid").Add(new List<object> { helper.EncryptValue(4) });
 
 		// Stored values are encrypted; the wire carries them plain.
 		Assert.DoesNotContain("123456", Json.Serialize(root.encryptedJson));
@@ -83,6 +84,9 @@ public class UserDataJsonTests
 		var nicknames = received.GetList("nicknames");
 		Assert.Equal("bee", helper.EncryptValue(nicknames[0], false));
 		Assert.Equal("honey, \"dear\"", helper.EncryptValue(nicknames[1], false));
+		// A list in a list goes through too, and the stored copy stays encrypted.
+		Assert.Equal("4", helper.EncryptValue(((List<object>)received.GetList("grid")[0])[0], false));
+		Assert.Equal("4", helper.EncryptValue(((List<object>)root.GetList("grid")[0])[0], false));
 	}
 
 	[Fact]
@@ -103,6 +107,7 @@ public class UserDataJsonTests
 		var data = new JsonEncryptor(new Dictionary<string, object> { { "score", earlier } });
 
 		Assert.Equal(0u, new HighScore(data).score);
+		Assert.False(helper.GetEncryptDataToBool(data.encryptedJson, "blocked"));
 	}
 
 	[Fact]

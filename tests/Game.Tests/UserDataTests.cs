@@ -170,6 +170,7 @@ public class UserDataTests
 		Assert.Equal(Localization.Get("SETTING_FACEBOOK_LOGOUT"), go.GetComponent<UILabel>().text);
 		Assert.Equal(new[] { "fb-bob", facebook.userId }, manager.friendsLeaderboard.ConvertAll(f => f.userId));
 		Assert.Equal(DataRankingFriend.LEAGUE_TYPE.GOLD, manager.friendsLeaderboard[0].league);
+		Assert.True(manager.friendsLeaderboard[0].canSendClover); // Bob has not blocked messages
 		Assert.Equal("Carol", Assert.Single(manager.friendsToInvite).nickname);
 		Assert.Equal(CsvDataManager.Character.FACEBOOK_CHARACTER, manager.GetUnlockedCharacterId()); // first link
 
