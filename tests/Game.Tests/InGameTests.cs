@@ -127,6 +127,20 @@ public class InGameTests
 		return revive;
 	}
 
+	/// <summary>
+	/// The level loaded while the action runs and the frames after it, or null.
+	/// </summary>
+	static string LevelLoadedDuring(System.Action action, int frames)
+	{
+		string loaded = null;
+		System.Action<string> onLoaded = name => loaded = name;
+		EngineHost.LevelLoaded += onLoaded;
+		action();
+		EngineHost.Run(frames);
+		EngineHost.LevelLoaded -= onLoaded;
+		return loaded;
+	}
+
 	[Fact]
 	public void RevivePaysTheFeeAndContinuesTheRun()
 	{
@@ -145,12 +159,7 @@ public class InGameTests
 	public void ReviveShortOfCoinsOpensNotEnoughCoinAndStopsTheCountdown()
 	{
 		PopupRevive revive = Crash(500);
-		string loaded = null;
-		System.Action<string> onLoaded = name => loaded = name;
-		EngineHost.LevelLoaded += onLoaded;
-		revive.OnRevive();
-		EngineHost.Run(200);
-		EngineHost.LevelLoaded -= onLoaded;
+		string loaded = LevelLoadedDuring(revive.OnRevive, 200);
 
 		Assert.Equal(500, SingletonWithoutMono<UserDataManager>.Instance.userData.coins);
 		Assert.True(InGameUIManager.NotEnoughCoin.gameObject.activeSelf);
@@ -172,14 +181,8 @@ public class InGameTests
 	public void ReviveAdSkippedGrantsNothingAndTheCountdownGoesOn()
 	{
 		PopupRevive revive = Crash(0);
-		string loaded = null;
-		System.Action<string> onLoaded = name => loaded = name;
-		EngineHost.LevelLoaded += onLoaded;
 		UnityEngine.Advertisements.Advertisement.nextResult = UnityEngine.Advertisements.ShowResult.Skipped;
-		revive.OnAdvertise();
-		EngineHost.Run(160);
-		EngineHost.LevelLoaded -= onLoaded;
-		Assert.Equal("Lobby", loaded);
+		Assert.Equal("Lobby", LevelLoadedDuring(revive.OnAdvertise, 160));
 		Assert.Equal(0u, GenericSingleton<GameStatisticsManager>.Instance.GetContinueCount());
 	}
 
@@ -187,12 +190,7 @@ public class InGameTests
 	public void ReviveTimingOutGivesUpAndReturnsToTheLobby()
 	{
 		PopupRevive revive = Crash(5000);
-		string loaded = null;
-		System.Action<string> onLoaded = name => loaded = name;
-		EngineHost.LevelLoaded += onLoaded;
-		EngineHost.Run(160);
-		EngineHost.LevelLoaded -= onLoaded;
-		Assert.Equal("Lobby", loaded);
+		Assert.Equal("Lobby", LevelLoadedDuring(() => { }, 160));
 		Assert.Equal(0f, revive.countdownGauge.fillAmount);
 		Assert.Equal(5000, SingletonWithoutMono<UserDataManager>.Instance.userData.coins);
 	}
