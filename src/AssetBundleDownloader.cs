@@ -277,7 +277,7 @@ public class AssetBundleDownloader : MonoBehaviour
                 string encrypted = encryptedData.text;
                 byte[] decryptedData = null;
                 
-                decryptedData = AES256Cipher.AES_decrypt_byte(encrypted, "YOUR_CIPHER_KEY");
+                decryptedData = AES256Cipher.AES_decrypt_byte(encrypted, AssetBundleManager.CIPHER_KEY);
 
                 // The wrapper is unloaded with all its objects once its text has been decrypted
                 // into bytes.

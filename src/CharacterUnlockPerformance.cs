@@ -91,7 +91,7 @@ public class CharacterUnlockPerformance : MonoBehaviour
     {
         // The same id is treated as the social-login lock in LockModelContainer; keep the two in
         // step.
-        bool isFacebook = SingletonWithoutMono<UserDataManager>.Instance.GetUnlockedCharacterId() == 2000400;
+        bool isFacebook = SingletonWithoutMono<UserDataManager>.Instance.GetUnlockedCharacterId() == CsvDataManager.Character.FACEBOOK_CHARACTER;
         if( isFacebook )
         {
             return facebookModelPath;

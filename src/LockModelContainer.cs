@@ -22,7 +22,7 @@ public class LockModelContainer : CharacterStageDecorator
     private static string EvaluateLockType(int id)
     {
         // facebook lock
-        if (id == 2000400)
+        if (id == CsvDataManager.Character.FACEBOOK_CHARACTER)
         {
             return FACEBOOK_LOCK_MODEL;
         }

@@ -150,7 +150,7 @@ public class CharacterUnlockQuest : UnlockQuest<DataCharacter>
 		{
 			DataCharacter item = characters[i];
 			// This id is never picked as an unlock target.
-			if (item.id == 2000400)
+			if (item.id == CsvDataManager.Character.FACEBOOK_CHARACTER)
 			{
 				continue;
 			}

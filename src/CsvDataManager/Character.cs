@@ -128,7 +128,7 @@ namespace CsvDataManager
 
 		public static bool IsRandomCharacter(DataCharacter subject)
 		{
-			return subject.id == 2099999;
+			return subject.id == RANDOM_CHARACTER_ID;
 		}
 
 		public int GetRandomCharacterId()
