@@ -24,17 +24,17 @@ public class AbilityDescription : MonoBehaviour
   /// <summary>
   /// Characters with no buff name hide this object and skip the icon, label and position updates.
   /// </summary>
-  private void SetAbility(DataCharacterEnchant characterData)
+  private void SetAbility(DataCharacterEnchant levelData)
   {
-    bool result = SetVisible(characterData.buffName);
+    bool result = SetVisible(levelData.buffName);
     if (!result)
     {
       return;
     }
     
-    SetIcon(characterData.buffName);
-    SetLabel(characterData.localizedBuffDescription);
-    AdjustPosition(characterData.offset);
+    SetIcon(levelData.buffName);
+    SetLabel(levelData.localizedBuffDescription);
+    AdjustPosition(levelData.offset);
   }
   
   private bool SetVisible(string buffName)

@@ -196,10 +196,10 @@ public class SoundManager : GenericSingleton<SoundManager>
 
     private bool IsInit()
     {
-        var p1 = categoryList[(int)SoundType.BGM];
-        var p2 = categoryList[(int)SoundType.EFFECT];
+        var bgmParent = categoryList[(int)SoundType.BGM];
+        var effectParent = categoryList[(int)SoundType.EFFECT];
 
-        if(p1 == null || p2 == null)
+        if(bgmParent == null || effectParent == null)
         {
             return false;
         }

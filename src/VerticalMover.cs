@@ -63,11 +63,11 @@ public class VerticalMover : VehicleComponent
 		float distance = GenericSingleton<PlayerManager>.Instance.CalculateDistanceFromPlayer(instigator.blockId, instigator.lane, instigator.distance);
 		// Time since the springboard was passed. The distance is expected to be negative once the
 		// player is past it, so this value is positive.
-		float remainingTime = -distance / forwardSpeed;
+		float elapsedTime = -distance / forwardSpeed;
 
 		float desiredJumpingSpeed = JumpingPhysics.InitialJumpVelocity(instigator.superJumpDuration);
-		currentHeight = JumpingPhysics.JumpHeightAtTime(desiredJumpingSpeed, remainingTime) + instigator.height;
-		currentVerticalVelocity = JumpingPhysics.UpdateVelocity(desiredJumpingSpeed, remainingTime);
+		currentHeight = JumpingPhysics.JumpHeightAtTime(desiredJumpingSpeed, elapsedTime) + instigator.height;
+		currentVerticalVelocity = JumpingPhysics.UpdateVelocity(desiredJumpingSpeed, elapsedTime);
 		jumped = true;
 	}
 }

@@ -68,13 +68,13 @@ namespace CsvDataManager {
 		}
 
 		private void AddItemToPackage(DataPackage current, CsvRow itemRow) {
-            int itemLocal = index;
+            int column = index;
 
 			// Item columns are id, amount and one string parameter, read from the shared start
 			// column.
-			int id = itemRow.GetInt(itemLocal++);
-			int amount = itemRow.GetInt(itemLocal++);
-			string param = itemRow.GetString(itemLocal++);
+			int id = itemRow.GetInt(column++);
+			int amount = itemRow.GetInt(column++);
+			string param = itemRow.GetString(column++);
 			current.AddContent(id, amount, param);
 		}
 		
