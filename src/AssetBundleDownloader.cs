@@ -275,9 +275,7 @@ public class AssetBundleDownloader : MonoBehaviour
                 TextAsset encryptedData = (TextAsset)encryptedBundle.mainAsset;
 
                 string encrypted = encryptedData.text;
-                byte[] decryptedData = null;
-                
-                decryptedData = AES256Cipher.AES_decrypt_byte(encrypted, AssetBundleManager.CIPHER_KEY);
+                byte[] decryptedData = AES256Cipher.AES_decrypt_byte(encrypted, AssetBundleManager.CIPHER_KEY);
 
                 // The wrapper is unloaded with all its objects once its text has been decrypted
                 // into bytes.

@@ -54,8 +54,7 @@ public class CsvRow : List<string>
 				return 0;
 			}
 			
-			int value = System.Convert.ToInt32(valueString);
-			return value;
+			return System.Convert.ToInt32(valueString);
 		}
 		
 		catch(System.Exception ex)
@@ -76,8 +75,7 @@ public class CsvRow : List<string>
 			}
 			
 			// The data files write a point for decimals, whatever the device's culture.
-			float value = System.Single.Parse(valueString, System.Globalization.CultureInfo.InvariantCulture);
-			return value;
+			return System.Single.Parse(valueString, System.Globalization.CultureInfo.InvariantCulture);
 		}
 		
 		catch(System.Exception ex)

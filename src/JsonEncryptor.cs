@@ -107,8 +107,7 @@ public class JsonEncryptor
         object value;
         if (encryptedJson.TryGetValue(key, out value))
 		{
-            string result = SingletonWithoutMono<JsonHelper>.Instance.EncryptValue(value, false);
-            return result;
+            return SingletonWithoutMono<JsonHelper>.Instance.EncryptValue(value, false);
 		}
 
         encryptedJson[key] = SingletonWithoutMono<JsonHelper>.Instance.EncryptValue(defaultValue, true);

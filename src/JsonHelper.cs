@@ -283,8 +283,7 @@ internal class JsonHelper : SingletonWithoutMono<JsonHelper>
     {
         // Unlike the list getter, this does not insert a missing key, so a missing rootName throws
         // KeyNotFoundException.
-        Dictionary<string, object> ret = jsonData[rootName] as Dictionary<string, object>;
-        return ret;
+        return jsonData[rootName] as Dictionary<string, object>;
     }
 
     public List<object> GetJsonDataToList(Dictionary<string, object> jsonData, string rootName)
@@ -293,8 +292,7 @@ internal class JsonHelper : SingletonWithoutMono<JsonHelper>
         // to.
         IfKeyNotContainInsertKey(jsonData, rootName, true);
 
-        List<object> ret = jsonData[rootName] as List<object>;
-        return ret;
+        return jsonData[rootName] as List<object>;
     }
 
     //2뎁스. 
@@ -302,8 +300,7 @@ internal class JsonHelper : SingletonWithoutMono<JsonHelper>
     {
         Dictionary<string, object> rootElem = jsonData[rootName] as Dictionary<string, object>;
 
-        Dictionary<string, object> ret = rootElem[nodeName] as Dictionary<string, object>;
-        return ret;
+        return rootElem[nodeName] as Dictionary<string, object>;
     }
 
     //하위 키값들은 암호화 되어 있으니. 
@@ -311,9 +308,7 @@ internal class JsonHelper : SingletonWithoutMono<JsonHelper>
     {
         var rootElem = jsonData[rootName] as Dictionary<string, object>;
 
-        int ret = GetEncryptDataToInt(rootElem, nodeName);
-
-        return ret;
+        return GetEncryptDataToInt(rootElem, nodeName);
     }
 
     //하위 키값들은 암호화 되어 있으니. 
@@ -321,9 +316,7 @@ internal class JsonHelper : SingletonWithoutMono<JsonHelper>
     {
         var rootElem = jsonData[rootName] as Dictionary<string, object>;
 
-        bool ret = GetEncryptDataToBool(rootElem, nodeName);
-
-        return ret;
+        return GetEncryptDataToBool(rootElem, nodeName);
     }
 
     //하위 키값들은 암호화 되어 있으니. 
@@ -331,9 +324,7 @@ internal class JsonHelper : SingletonWithoutMono<JsonHelper>
     {
         var rootElem = jsonData[rootName] as Dictionary<string, object>;
 
-        long ret = GetEncryptDataToLong(rootElem, nodeName);
-
-        return ret;
+        return GetEncryptDataToLong(rootElem, nodeName);
     }
 
     public List<object> GetJsonDataToList(Dictionary<string, object> jsonData, string rootName, string nodeName)         //현재 json 파일에서 시작해서, 멤버명에 해당하는 데이터를 가져옴 //wrap 관련 멤버인 경우, 해당 데이터를 가져오기 전에 결과를 늘 수 있음(하위가 암호화 되어 있으니)
@@ -342,9 +333,7 @@ internal class JsonHelper : SingletonWithoutMono<JsonHelper>
 
         IfKeyNotContainInsertKey(rootElem, nodeName, true);
 
-        List<object> ret = rootElem[nodeName] as List<object>;
-
-        return ret;
+        return rootElem[nodeName] as List<object>;
     }
 
     public bool IsContainInList(List<object> jsonDataArray, int type )
@@ -403,9 +392,7 @@ internal class JsonHelper : SingletonWithoutMono<JsonHelper>
         // has to use the new empty list that is returned.
         jsonDataArray = null;
 
-        List<object> ret = new List<object>();
-
-        return ret;
+        return new List<object>();
     }
 
     public void SetEncryptData(Dictionary<string, object> jsonData, string name, object value)

@@ -37,11 +37,10 @@ public abstract class UnlockQuest<T> : CompositeQuest
 			return default(T);
 		}
 
-		int target = targetId;
-		DoUnlock(target);
+		DoUnlock(targetId);
 
 		AdvanceQuest();
-		return GetTargetData(target);
+		return GetTargetData(targetId);
 	}
 
 	protected abstract void DoUnlock(int targetId);
