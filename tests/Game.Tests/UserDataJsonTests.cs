@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using MiniJSON;
 using Xunit;
 
-// Job 4: user data kept as encrypted JSON, sent and received as plain JSON text.
+// User data kept as encrypted JSON, sent and received as plain JSON text.
 public class UserDataJsonTests
 {
 	static JsonHelper helper { get { return SingletonWithoutMono<JsonHelper>.Instance; } }
